@@ -1,0 +1,7 @@
+namespace WFrame {
+    /// <summary> The items of a menu bar. </summary>
+    public enum MenuType {
+        RESET,
+        MOREGAME
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for DOTween (DG.Tweening.Core.DOGetter): reads the value a tween drives.
+namespace DG.Tweening.Core {
+    public delegate T DOGetter<out T>();
+}

@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine (UnityEngine.Behaviour): a component that can be enabled and disabled.
+namespace UnityEngine {
+    public class Behaviour : Component {
+        [SerializeField] bool m_Enabled = true;
+
+        public bool enabled {
+            get { return m_Enabled; }
+            set {
+                if (m_Enabled == value) { return; }
+                m_Enabled = value;
+                if (m_GameObject != null && m_GameObject.activeInHierarchy && this is MonoBehaviour mb) {
+                    if (value) {
+                        Engine.Wake(mb);
+                    }
+                    else {
+                        Engine.Disable(mb);
+                    }
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled {
+            get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; }
+        }
+    }
+}

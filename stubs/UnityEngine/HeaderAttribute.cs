@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (UnityEngine.HeaderAttribute): an inspector heading above a field; kept, shown nowhere.
+using System;
+
+namespace UnityEngine {
+    /// <summary> A heading the inspector shows above a field. </summary>
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute {
+        public readonly string header;
+
+        public HeaderAttribute(string header) {
+            this.header = header;
+        }
+    }
+}
