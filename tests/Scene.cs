@@ -46,7 +46,7 @@ static class Scene {
     public static void Fill(Component component, int depth = 2) {
         for (Type t = component.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType) {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) { continue; }
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) { continue; }
                 object value = f.GetValue(component);
                 if (value != null && !(value is UnityEngine.Object o && !o)) { continue; }
                 value = Make(f.FieldType, component.transform, f.Name, depth);

@@ -83,7 +83,7 @@ namespace UnityEngine {
         }
 
         static bool Serialized(FieldInfo f, bool engineType) {
-            if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) { return false; }
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) { return false; }
             return engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
