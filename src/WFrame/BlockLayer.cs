@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Full-screen layers that block input: named layers put up and lifted by callers, and the colour
-/// fade used to switch views behind a covered screen. Input is blocked while any layer is up.
+/// fade used to switch views behind a covered screen. Input is blocked while any layer is up; the
+/// layers belong to the scene and go with it.
 /// </summary>
 public class BlockLayer : MonoBehaviour {
     /// <summary> Seconds of each half of TransitionFade. </summary>
@@ -64,7 +65,6 @@ public class BlockLayer : MonoBehaviour {
 
     private static BlockLayer Create(string name) {
         var go = new GameObject(name);
-        DontDestroyOnLoad(go);
         BlockLayer layer = go.AddComponent<BlockLayer>();
         s_Layers.Add(layer);
         return layer;
