@@ -128,12 +128,11 @@ public class PhonePopupController : BasePopUp
             posRT = Camera.main.WorldToScreenPoint(posRT);
 
             rect.x = posLB.x;
-            // The top marker's y is used as the rectangle's y, and the height is the lower
-            // marker's y minus it. With LB.y=100 and RT.y=400 this gives y=400 and height -300, so
-            // the same order must be kept in OnClickDownLoad.
-            rect.y = posRT.y;
+            // Screen y grows upwards, so the rectangle starts at the lower marker; the same order
+            // is kept in OnClickDownLoad.
+            rect.y = posLB.y;
             rect.width = posRT.x - posLB.x;
-            rect.height = posLB.y - posRT.y;
+            rect.height = posRT.y - posLB.y;
         }
 
         ResetMaskMatercial();
@@ -260,9 +259,9 @@ public class PhonePopupController : BasePopUp
             posRT = Camera.main.WorldToScreenPoint(posRT);
 
             rect.x = posLB.x;
-            rect.y = posRT.y;
+            rect.y = posLB.y;
             rect.width = posRT.x - posLB.x;
-            rect.height = posLB.y - posRT.y;
+            rect.height = posRT.y - posLB.y;
         }
         StartCoroutine(CaptureByRect(rect, (t) =>
         {
