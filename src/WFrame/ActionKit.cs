@@ -67,10 +67,10 @@ namespace WFrame {
         }
 
         /// <summary> Shrinks to nothing, then hides if autoHideAfterActionOut. </summary>
-        public void ScaleOut(float delay = 0, Action callback = null) {
+        public void ScaleOut(float delay = 0) {
             StopActions();
             transform.DOScale(Vector3.zero, duration).SetDelay(delay).OnComplete(() => {
-                OnActionOut(callback);
+                OnActionOut(null);
             });
         }
 

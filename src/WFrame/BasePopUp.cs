@@ -14,9 +14,6 @@ public class BasePopUp : MonoBehaviour {
     /// <summary> Raised when the popup closes. </summary>
     public UnityEvent onCloseEvent = new UnityEvent();
 
-    /// <summary> The tapped object the popup was opened from, if any. </summary>
-    protected Transform fromLayer;
-
     private bool m_Closed;
 
     /// <summary> The popup's content: its child "Container", or the popup itself. </summary>
@@ -29,7 +26,7 @@ public class BasePopUp : MonoBehaviour {
 
     /// <summary>
     /// Shows the popup whose prefab is registered under the name (a blank object holding T when
-    /// none is), on the popup layer.
+    /// none is), on the popup layer. layer, the object it was opened from, is not used.
     /// </summary>
     public static T Show<T>(string name, Transform layer = null) where T : BasePopUp {
         Transform root = PopupLayer();
@@ -47,7 +44,6 @@ public class BasePopUp : MonoBehaviour {
         if (popup == null) {
             popup = go.AddComponent<T>();
         }
-        popup.fromLayer = layer;
         return popup;
     }
 

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Full-screen layers that block input: named layers put up and lifted by callers, and the colour
-/// fade used to switch views behind a covered screen. Input is blocked while any layer is up; the
-/// layers belong to the scene and go with it.
+/// fade used to switch views behind a covered screen. isBlocking is true while any layer is up (the
+/// host and tests hold input back then; nothing here refuses it); the layers go with the scene.
 /// </summary>
 public class BlockLayer : MonoBehaviour {
     /// <summary> Seconds of each half of TransitionFade. </summary>
@@ -87,14 +87,9 @@ public class BlockLayer : MonoBehaviour {
         }
         image.color = new Color(color.r, color.g, color.b, 0);
         s_Layers.Remove(this);
-        m_Removing = true;
         Destroy(gameObject);
         if (onDone != null) {
             onDone();
         }
-    }
-
-    private void OnDestroy() {
-        s_Layers.Remove(this);
     }
 }

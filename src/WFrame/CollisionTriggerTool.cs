@@ -26,7 +26,6 @@ public class CollisionTriggerTool : MonoBehaviour {
             }
             return m_Drager;
         }
-        set { m_Drager = value; }
     }
 
     /// <summary> Turns dragging of the tool on or off (off ends a drag in progress). </summary>
@@ -57,13 +56,6 @@ public class CollisionTriggerTool : MonoBehaviour {
     /// <summary> Sent by the physics engine when the trigger starts to overlap other. </summary>
     public void OnTriggerEnter2D(Collider2D other) {
         currentCollider = other;
-    }
-
-    /// <summary> Sent by the physics engine each physics step the trigger overlaps other. </summary>
-    public void OnTriggerStay2D(Collider2D other) {
-        if (currentCollider == null) {
-            currentCollider = other;
-        }
     }
 
     /// <summary> Sent by the physics engine when the trigger stops overlapping other. </summary>

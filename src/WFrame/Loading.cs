@@ -56,8 +56,4 @@ public class Loading : MonoBehaviour {
         s_Layers.Remove(this);
         Destroy(gameObject);
     }
-
-    private void OnDestroy() {
-        s_Layers.Remove(this);
-    }
 }

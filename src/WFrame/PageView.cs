@@ -9,11 +9,6 @@ public class PageView : MonoBehaviour {
 
     private int m_Page = -1;
 
-    /// <summary> Index of the page shown; -1 before any. </summary>
-    public int currentPage {
-        get { return m_Page; }
-    }
-
     void Start() {
         if (m_Page < 0) {
             GotoPage(0);
