@@ -13,10 +13,7 @@ namespace UnityEngine {
             Engine.onReset += s_Statics.Clear;
         }
 
-        public readonly string className;
-
         public AndroidJavaObject(string className, params object[] args) {
-            this.className = className;
         }
 
         /// <summary> For tests: the value the Java side holds in the static field. </summary>

@@ -68,10 +68,6 @@ namespace Spine {
             if (trackIndex >= 0 && trackIndex < tracks.Count) { tracks[trackIndex] = null; }
         }
 
-        public void ClearTracks() {
-            tracks.Clear();
-        }
-
         /// <summary>Advances every track by <paramref name="delta"/> seconds, raising the events that fall in it.</summary>
         public void Update(float delta) {
             for (int i = 0; i < tracks.Count; i++) {

@@ -5,7 +5,7 @@ using System.IO;
 namespace UnityEngine {
     /// <summary>
     /// The running player: a desktop player by default. The data folders live under the user's local
-    /// application data and are created when first asked for; the host or a test may point them elsewhere.
+    /// application data and are created when first asked for; the host or a test may point persistentDataPath elsewhere.
     /// </summary>
     public static class Application {
         private static string m_DataPath;
@@ -13,11 +13,6 @@ namespace UnityEngine {
 
         /// <summary> The platform the game believes it runs on; a test may set a device or editor value. </summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-
-        /// <summary> Always false: this is a player, not the editor. </summary>
-        public static bool isEditor {
-            get { return false; }
-        }
 
         /// <summary> Kept only; frames are stepped by the host or a test. </summary>
         public static int targetFrameRate { get; set; } = -1;
@@ -32,7 +27,6 @@ namespace UnityEngine {
                 Directory.CreateDirectory(m_DataPath);
                 return m_DataPath;
             }
-            set { m_DataPath = value; }
         }
 
         /// <summary> The folder for files that outlive a run (PlayerPrefs, saved screenshots). </summary>

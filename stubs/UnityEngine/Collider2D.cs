@@ -2,6 +2,6 @@
 namespace UnityEngine {
     /// <summary> The base of 2D colliders: its shape's offset from the transform. </summary>
     public class Collider2D : Behaviour {
-        public Vector2 offset { get; set; }
+        public Vector2 offset { get; }
     }
 }

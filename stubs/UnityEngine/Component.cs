@@ -19,25 +19,8 @@ namespace UnityEngine {
             set { m_GameObject.name = value; }
         }
 
-        public string tag {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string value) {
-            return m_GameObject.tag == value;
-        }
-
         public T GetComponent<T>() {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type) {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>() {
-            return m_GameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) {
@@ -50,14 +33,6 @@ namespace UnityEngine {
 
         public T GetComponentInParent<T>() {
             return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, object value = null) {
-            m_GameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null) {
-            m_GameObject.SendMessageUpwards(methodName, value);
         }
     }
 }

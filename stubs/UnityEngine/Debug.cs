@@ -14,10 +14,6 @@ namespace UnityEngine {
             Console.Out.WriteLine(string.Format(format, args));
         }
 
-        public static void LogWarning(object message) {
-            Console.Out.WriteLine("Warning: " + Text(message));
-        }
-
         public static void LogError(object message) {
             Console.Out.WriteLine("Error: " + Text(message));
         }

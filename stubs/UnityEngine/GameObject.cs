@@ -13,9 +13,6 @@ namespace UnityEngine {
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") {
-        }
-
         public GameObject(string name) : this(name, true) {
         }
 
@@ -67,10 +64,6 @@ namespace UnityEngine {
             else if (wasActive && !nowActive) {
                 Engine.Deactivate(this);
             }
-        }
-
-        public bool CompareTag(string value) {
-            return tag == value;
         }
 
         public T AddComponent<T>() where T : Component {

@@ -5,10 +5,7 @@ namespace UnityEngine {
     /// <summary> A heading the inspector shows above a field. </summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : Attribute {
-        public readonly string header;
-
         public HeaderAttribute(string header) {
-            this.header = header;
         }
     }
 }

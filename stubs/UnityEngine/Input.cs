@@ -49,28 +49,14 @@ namespace UnityEngine {
             return Button(button).held;
         }
 
-        public static bool GetMouseButtonDown(int button) {
-            var state = Button(button);
-            return state.held && Fresh(state);
-        }
-
         public static bool GetMouseButtonUp(int button) {
             var state = Button(button);
             return !state.held && Fresh(state);
         }
 
-        public static bool GetKey(KeyCode key) {
-            return Key(key).held;
-        }
-
         public static bool GetKeyDown(KeyCode key) {
             var state = Key(key);
             return state.held && Fresh(state);
-        }
-
-        public static bool GetKeyUp(KeyCode key) {
-            var state = Key(key);
-            return !state.held && Fresh(state);
         }
 
         private static State Button(int button) {

@@ -6,28 +6,18 @@ using System.Text;
 
 namespace UnityEngine {
     /// <summary>
-    /// Int, float and string values by key. Every change is written to the file at once, so the values
+    /// Int values by key. Every change is written to the file at once, so the values
     /// outlive a run (and Engine.Reset); they are read again from the file when persistentDataPath changes.
     /// </summary>
     public static class PlayerPrefs {
         private const string FileName = "PlayerPrefs.txt";
 
-        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         private static string loadedFrom;
 
         public static int GetInt(string key, int defaultValue = 0) {
-            object value;
-            return Values().TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f) {
-            object value;
-            return Values().TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-        }
-
-        public static string GetString(string key, string defaultValue = "") {
-            object value;
-            return Values().TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+            int value;
+            return Values().TryGetValue(key, out value) ? value : defaultValue;
         }
 
         public static void SetInt(string key, int value) {
@@ -35,44 +25,17 @@ namespace UnityEngine {
             Save();
         }
 
-        public static void SetFloat(string key, float value) {
-            Values()[key] = value;
-            Save();
-        }
-
-        public static void SetString(string key, string value) {
-            Values()[key] = value ?? "";
-            Save();
-        }
-
-        public static bool HasKey(string key) {
-            return Values().ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key) {
-            if (Values().Remove(key)) Save();
-        }
-
-        public static void DeleteAll() {
-            Values().Clear();
-            Save();
-        }
-
-        /// <summary> Writes every value to the file, one "type key value" line each. </summary>
+        /// <summary> Writes every value to the file, one "i key value" line each. </summary>
         public static void Save() {
             var text = new StringBuilder();
             foreach (var pair in Values()) {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-                string value = pair.Value is float
-                    ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture)
-                    : System.Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
-                text.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
+                text.Append("i\t").Append(Escape(pair.Key)).Append('\t').Append(pair.Value.ToString(CultureInfo.InvariantCulture)).Append('\n');
             }
             File.WriteAllText(Path.Combine(loadedFrom, FileName), text.ToString());
         }
 
         /// <summary> The values for the current persistentDataPath, read from its file the first time. </summary>
-        private static Dictionary<string, object> Values() {
+        private static Dictionary<string, int> Values() {
             string folder = Application.persistentDataPath;
             if (folder == loadedFrom) return values;
             loadedFrom = folder;
@@ -81,12 +44,8 @@ namespace UnityEngine {
             if (!File.Exists(path)) return values;
             foreach (var line in File.ReadAllLines(path)) {
                 var parts = line.Split('\t');
-                if (parts.Length != 3) continue;
-                string key = Unescape(parts[1]);
-                string value = Unescape(parts[2]);
-                if (parts[0] == "i") values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-                else if (parts[0] == "f") values[key] = float.Parse(value, CultureInfo.InvariantCulture);
-                else values[key] = value;
+                if (parts.Length != 3 || parts[0] != "i") continue;
+                values[Unescape(parts[1])] = int.Parse(parts[2], CultureInfo.InvariantCulture);
             }
             return values;
         }

@@ -10,13 +10,5 @@ namespace UnityEngine {
         public static Quaternion identity { get { return new Quaternion(Vector3.zero); } }
 
         public Vector3 eulerAngles { get { return m_Euler; } }
-
-        public static Quaternion Euler(Vector3 euler) {
-            return new Quaternion(euler);
-        }
-
-        public static Quaternion Euler(float x, float y, float z) {
-            return new Quaternion(new Vector3(x, y, z));
-        }
     }
 }

@@ -5,12 +5,7 @@ namespace UnityEngine {
     /// <summary> The range the inspector's slider allows for a number field. </summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public class RangeAttribute : Attribute {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max) {
-            this.min = min;
-            this.max = max;
         }
     }
 }

@@ -15,10 +15,6 @@ namespace UnityEngine {
             assets[path] = asset;
         }
 
-        public static Object Load(string path) {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object {
             return (T)Load(path, typeof(T));
         }

@@ -2,17 +2,13 @@
 using System;
 
 namespace UnityEngine {
-    /// <summary> Space the inspector leaves above a field (8 pixels unless given). </summary>
+    /// <summary> Space the inspector leaves above a field. </summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class SpaceAttribute : Attribute {
-        public readonly float height;
-
         public SpaceAttribute() {
-            height = 8;
         }
 
         public SpaceAttribute(float height) {
-            this.height = height;
         }
     }
 }

@@ -4,12 +4,9 @@ namespace UnityEngine {
     public class Sprite : Object {
         public Texture2D texture { get; private set; }
 
-        /// <summary> The part of the texture, in its pixels. </summary>
-        public Rect rect { get; private set; }
-
-        /// <summary> A sprite showing rect of texture; pivot (0..1 of the rect) is not used here. </summary>
+        /// <summary> A sprite showing rect of texture; rect and pivot are not kept here. </summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 }

@@ -1,16 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.Texture): the base of textures, with their size.
+// Stand-in for the Unity engine (UnityEngine.Texture): the base of textures.
 namespace UnityEngine {
-    /// <summary> The base of every texture: a size in pixels. </summary>
+    /// <summary> The base of every texture. </summary>
     public class Texture : Object {
         protected Texture() {
-        }
-
-        public virtual int width {
-            get { return 0; }
-        }
-
-        public virtual int height {
-            get { return 0; }
         }
     }
 }

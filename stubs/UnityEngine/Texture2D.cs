@@ -31,11 +31,11 @@ namespace UnityEngine {
             for (int i = 0; i < pixels.Length; i++) pixels[i] = Stored(Color.clear);
         }
 
-        public override int width {
+        public int width {
             get { return m_Width; }
         }
 
-        public override int height {
+        public int height {
             get { return m_Height; }
         }
 

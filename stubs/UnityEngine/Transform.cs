@@ -44,7 +44,6 @@ namespace UnityEngine {
         }
 
         public Quaternion localRotation {
-            get { return Quaternion.Euler(m_LocalEuler); }
             set { m_LocalEuler = value.eulerAngles; }
         }
 
@@ -62,18 +61,12 @@ namespace UnityEngine {
             set { m_LocalEuler = m_Parent == null ? value : value - m_Parent.eulerAngles; }
         }
 
-        public Quaternion rotation {
-            get { return Quaternion.Euler(eulerAngles); }
-            set { eulerAngles = value.eulerAngles; }
-        }
-
         static Vector3 Divide(Vector3 v, Vector3 s) {
             return new Vector3(s.x == 0 ? v.x : v.x / s.x, s.y == 0 ? v.y : v.y / s.y, s.z == 0 ? v.z : v.z / s.z);
         }
 
         public Transform parent {
             get { return m_Parent; }
-            set { SetParent(value); }
         }
 
         public Transform root {
@@ -142,21 +135,6 @@ namespace UnityEngine {
             if (m_Parent == null) { return; }
             m_Parent.m_Children.Remove(this);
             m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
-        }
-
-        public void SetAsFirstSibling() {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling() {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public bool IsChildOf(Transform p) {
-            for (Transform t = this; t != null; t = t.m_Parent) {
-                if (t == p) { return true; }
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator() {

@@ -32,16 +32,4 @@ namespace UnityEngine {
             get { return m_Predicate(); }
         }
     }
-
-    public sealed class WaitUntil : CustomYieldInstruction {
-        readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate) {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting {
-            get { return !m_Predicate(); }
-        }
-    }
 }

@@ -37,10 +37,6 @@ namespace Spine.Unity {
 
         /// <summary>The animation on track 0. Setting a new name plays it looping there; null or empty clears the track.</summary>
         public string AnimationName {
-            get {
-                TrackEntry entry = _state != null ? _state.GetCurrent(0) : null;
-                return entry != null ? entry.Animation.Name : _animationName;
-            }
             set {
                 _animationName = value;
                 if (string.IsNullOrEmpty(value)) {

@@ -1,15 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems.EventSystem): the scene's UI input hub; here only "current" (tests call the handlers).
+// Stand-in for the Unity engine (UnityEngine.EventSystems.EventSystem): the scene's UI input hub; here only the type the event data takes (tests call the handlers).
 namespace UnityEngine.EventSystems {
-    /// <summary> The scene's event system; the last one enabled is current. </summary>
+    /// <summary> The scene's event system. </summary>
     public class EventSystem : MonoBehaviour {
-        public static EventSystem current { get; set; }
-
-        private void OnEnable() {
-            current = this;
-        }
-
-        private void OnDisable() {
-            if (current == this) current = null;
-        }
     }
 }

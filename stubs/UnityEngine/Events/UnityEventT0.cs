@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Events {
     /// <summary>
     /// Listeners called with the argument in the order they were added. Invoke works on a copy of
-    /// the list, so a listener may add or remove listeners while it runs.
+    /// the list, so a listener may add listeners while it runs.
     /// </summary>
     [Serializable]
     public class UnityEvent<T0> {
@@ -13,15 +13,6 @@ namespace UnityEngine.Events {
 
         public void AddListener(UnityAction<T0> call) {
             listeners.Add(call);
-        }
-
-        /// <summary> Removes every registration of call. </summary>
-        public void RemoveListener(UnityAction<T0> call) {
-            listeners.RemoveAll(l => l == call);
-        }
-
-        public void RemoveAllListeners() {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0) {

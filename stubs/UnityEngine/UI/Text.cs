@@ -1,9 +1,7 @@
-// Stand-in for the Unity engine (UnityEngine.UI.Text): a UI label; keeps its text and size, draws nothing.
+// Stand-in for the Unity engine (UnityEngine.UI.Text): a UI label; keeps its text, draws nothing.
 namespace UnityEngine.UI {
-    /// <summary> A label: its string and font size. </summary>
+    /// <summary> A label: its string. </summary>
     public class Text : Graphic {
         public string text { get; set; } = "";
-
-        public int fontSize { get; set; } = 14;
     }
 }
