@@ -28,7 +28,7 @@ namespace UnityEngine {
         }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
 
-        public override bool Equals(object other) { return other is Color c && this == c; }
+        public override bool Equals(object other) { return other is Color c && r == c.r && g == c.g && b == c.b && a == c.a; }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
         public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
