@@ -64,16 +64,6 @@ public class Level3Tests {
         return go;
     }
 
-    /// <summary>The player drags the tool onto the target and holds it there for the frames.</summary>
-    static void Drop(Transform tool, Transform target, int frames = 1) {
-        var drag = tool.GetComponent<UGUIDrag>();
-        drag.OnBeginDrag(new PointerEventData(null) { position = tool.position });
-        drag.OnDrag(new PointerEventData(null) { position = target.position });
-        tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(target.GetComponent<Collider2D>());
-        Engine.RunFrames(frames);
-        if (drag) { drag.OnEndDrag(new PointerEventData(null) { position = target.position }); }
-    }
-
     static T Popup<T>() where T : BasePopUp {
         return Object.FindObjectOfType<T>();
     }
@@ -97,7 +87,7 @@ public class Level3Tests {
         Assert.True(view.viewPanel.activeSelf && model.gameObject.activeSelf);
 
         // Hair: 75 hover frames a stage, three stages, then the tool comes home.
-        Drop(first.Find("ToolHair"), model.Find("HairArea"), 225);
+        Scene.Drop(first.Find("ToolHair"), model.Find("HairArea"), 225);
         Assert.True(done("ToolHair"));
         Assert.True(view.hairs[3].gameObject.activeSelf && !view.hairs[0].gameObject.activeSelf);
         Assert.False(view.proBar.gameObject.activeSelf);
@@ -121,7 +111,7 @@ public class Level3Tests {
         view.OnClickToolBag(first.Find("ToolBag").gameObject);
         Engine.Run(2.5f);
         var bag = Popup<PuzzleBagPopupController>();
-        for (int i = 0; i < 2; i++) { Drop(bag.pickups.Find("Part" + i), bag.transform.Find("Slot" + i)); }
+        for (int i = 0; i < 2; i++) { Scene.Drop(bag.pickups.Find("Part" + i), bag.transform.Find("Slot" + i)); }
         Assert.True(done("ToolBag"));
 
         // Second bench, with the model zoomed out.
@@ -129,11 +119,11 @@ public class Level3Tests {
         Assert.False(first.gameObject.activeSelf);
         Assert.Equal(0.95f, model.localScale.x, 3);
         Assert.True(m.modelController.spBackground.activeSelf);
-        Drop(second.Find("ToolDress"), view.dressDefault.transform);
+        Scene.Drop(second.Find("ToolDress"), view.dressDefault.transform);
         Assert.True(done("ToolDress"));
-        Drop(second.Find("ToolShoe"), view.shoeDefault.transform);
+        Scene.Drop(second.Find("ToolShoe"), view.shoeDefault.transform);
         Assert.True(done("ToolShoe"));
-        Drop(second.Find("ToolNecklace"), model.Find("Neck"));
+        Scene.Drop(second.Find("ToolNecklace"), model.Find("Neck"));
         Assert.True(done("ToolNecklace"));
         Assert.All(view.itemNecklaces, go => Assert.True(go.activeSelf));
 

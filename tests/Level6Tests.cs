@@ -53,16 +53,6 @@ public class Level6Tests {
         go.GetComponent<CollisionTriggerTool>().onHover.AddListener(onHover);
     }
 
-    /// <summary>The player drags the tool onto the target and holds it there for the frames.</summary>
-    static void Drop(Transform tool, Transform target, int frames = 1) {
-        var drag = tool.GetComponent<UGUIDrag>();
-        drag.OnBeginDrag(new PointerEventData(null) { position = tool.position });
-        drag.OnDrag(new PointerEventData(null) { position = target.position });
-        tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(target.GetComponent<Collider2D>());
-        Engine.RunFrames(frames);
-        drag.OnEndDrag(new PointerEventData(null) { position = target.position });
-    }
-
     /// <summary>Once nothing blocks input, the player taps makeup and, for each makeup tool given, taps it and
     /// the first item of its sidebar.</summary>
     static void Makeup(DressupManager m, params string[] tools) {
@@ -97,20 +87,20 @@ public class Level6Tests {
         Assert.False(m.storyController.storyPanel.activeSelf);
 
         // Towel: about 19 hover frames clear a spot; done when it comes home with all three cleared.
-        for (int i = 0; i < 3; i++) { Drop(bench.Find("ToolTowel"), model.Find("Spot" + i), 20); }
+        for (int i = 0; i < 3; i++) { Scene.Drop(bench.Find("ToolTowel"), model.Find("Spot" + i), 20); }
         Assert.True(done("ToolTowel"));
         Assert.True(view.spModelBackground.gameObject.activeSelf);
         Assert.All(Enumerable.Range(0, 3), i => Assert.False(model.Find("Spot" + i).gameObject.activeSelf));
         // Hair: 150 hover frames a stage.
-        Drop(bench.Find("ToolHair"), model.Find("HairArea"), 150);
+        Scene.Drop(bench.Find("ToolHair"), model.Find("HairArea"), 150);
         Assert.True(done("ToolHair"));
         Assert.True(view.hairs[1].gameObject.activeSelf && !view.hairs[0].gameObject.activeSelf);
-        Drop(bench.Find("ToolDress"), view.dressDefault.transform);
+        Scene.Drop(bench.Find("ToolDress"), view.dressDefault.transform);
         Assert.True(done("ToolDress"));
-        Drop(bench.Find("ToolShoe"), view.shoeDefault.transform);
+        Scene.Drop(bench.Find("ToolShoe"), view.shoeDefault.transform);
         Assert.True(done("ToolShoe"));
         Assert.True(view.dressClone.gameObject.activeSelf && view.shoeClone.gameObject.activeSelf && !view.shoeDefault.gameObject.activeSelf);
-        Drop(bench.Find("ToolNecklace"), model.Find("Neck"));
+        Scene.Drop(bench.Find("ToolNecklace"), model.Find("Neck"));
         Assert.True(done("ToolNecklace"));
         Assert.All(view.itemNecklaces, go => Assert.True(go.activeSelf));
         view.OnUpdateBagActive();

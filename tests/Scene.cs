@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -39,6 +40,17 @@ static class Scene {
         var go = new GameObject(name, components);
         go.transform.SetParent(parent, false);
         return go;
+    }
+
+    /// <summary>The player drags the tool onto the target, the physics reports the overlap for the frames, and
+    /// the player lets go (unless the drag was taken away meanwhile).</summary>
+    public static void Drop(Transform tool, Transform target, int frames = 1) {
+        var drag = tool.GetComponent<UGUIDrag>();
+        drag.OnBeginDrag(new PointerEventData(null) { position = tool.position });
+        drag.OnDrag(new PointerEventData(null) { position = target.position });
+        tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(target.GetComponent<Collider2D>());
+        Engine.RunFrames(frames);
+        if (drag) { drag.OnEndDrag(new PointerEventData(null) { position = target.position }); }
     }
 
     /// <summary>Fills the script's empty serialized fields: objects and components as children named by the
