@@ -790,9 +790,9 @@ public class LipstickViewController : BaseView
             if (doneMakeLip1)
             {
                 StopCoroutine(OnScheduleProgress1());
+                ScheduleWater(false);
                 doingMakeLip1 = false;
 
-                ScheduleWater(false);
                 rtSchedule.DOKill(false);
                 rtSchedule.gameObject.SetActive(false);
 
@@ -808,9 +808,9 @@ public class LipstickViewController : BaseView
             if (doneMakeLip2)
             {
                 StopCoroutine(OnScheduleProgress1());
+                ScheduleWater(false);
                 doingMakeLip2 = false;
 
-                ScheduleWater(false);
                 rtSchedule.DOKill(false);
                 rtSchedule.gameObject.SetActive(false);
 

@@ -223,6 +223,7 @@ public class MapViewController : MonoBehaviour {
         UnlockManager.instance.ResetMapLevel();
         UnlockManager.instance.SaveCurrentlv();
         UnlockManager.instance.ResetLvCompleteCount();
+        m_HaveUnlockMap = false;
         InitRoadLvs();
         Init();
         StartCoroutine(ShowAnim());

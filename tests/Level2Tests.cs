@@ -180,6 +180,7 @@ public class Level2Tests {
         Assert.True(Shown(v.bowl_1_2, "oil") && Shown(v.bowl_1_2, "purple") && Shown(v.bowl_1_2, "sliver"));
         Switch(v);
         Assert.Equal(0f, v.bowl_1_1.Find("blue").GetComponent<Image>().color.a, 2);
+        Assert.False(v.particleBubble1.activeSelf || v.particleBubble2.activeSelf);
 
         // The blue bowl is poured second; then the mould goes into the open fridge.
         Drop(v.kitToolBowl1, v.colliderMoJu);
@@ -215,6 +216,7 @@ public class Level2Tests {
         Switch(v);
         Switch(v);
         Assert.All(v.transPositions.Cast<Transform>(), t => Assert.Equal(0f, t.Find("bowl/bowl/mix").GetComponent<Image>().color.a, 2));
+        Assert.All(v.transPositions.Cast<Transform>(), t => Assert.False(Shown(t, "bowl/bubble")));
 
         // Four bowls poured into the lip panel, its box into the fridge and out onto its place.
         foreach (Transform bowl in v.transToolPanel) { Drop(bowl, v.kitLipPanel); }

@@ -165,6 +165,8 @@ public class StoryMapTests {
         Assert.Equal(Node(map, 1).position, map.viewController.sign.position);
 
         input.Touch(Node(map, 3).gameObject);
+        Engine.Run(0.3f);
+        input.Touch(Node(map, 1).gameObject);
         var walked = new List<string> { "L1" };
         Assert.True(Engine.RunUntil(() => {
             for (int lv = 1; lv <= 7; lv++) {
@@ -176,7 +178,9 @@ public class StoryMapTests {
         Assert.Equal(new[] { "SceneLevel3" }, SceneManager.loadHistory);
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentLv"));
 
-        // Back on the map, the RESET menu item takes progress back to level 1.
+        // Back on the map with level 4 revealed, the RESET menu item takes progress back to level 1.
+        UnlockManager.instance.SetMapLevel(4);
+        GameData.SharedData["UnlockedMap"] = 4;
         map = NewMap();
         Engine.Run(1.5f);
         Assert.Equal(Node(map, 3).position, map.viewController.sign.position);

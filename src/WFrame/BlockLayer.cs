@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Full-screen layers that block input: named layers put up and lifted by callers, and the colour
 /// fade used to switch views behind a covered screen. isBlocking is true while any layer is up (the
-/// host and tests hold input back then; nothing here refuses it); the layers go with the scene.
+/// sprite-layer input takes no touch then); the layers go with the scene.
 /// </summary>
 public class BlockLayer : MonoBehaviour {
     /// <summary> Seconds of each half of TransitionFade. </summary>

@@ -16,10 +16,11 @@ public class SpriteLayerInputManager : MonoBehaviour {
 
     /// <summary>
     /// A touch on hit (the host or a test calls this for the object under the pointer). Ignored
-    /// when hit has no enabled, active Collider2D, as a raycast would miss it.
+    /// when hit has no enabled, active Collider2D, as a raycast would miss it, and while a
+    /// BlockLayer is up.
     /// </summary>
     public void Touch(GameObject hit) {
-        if (!isActiveAndEnabled || hit == null) {
+        if (!isActiveAndEnabled || hit == null || BlockLayer.isBlocking) {
             return;
         }
         Collider2D col = hit.GetComponent<Collider2D>();
