@@ -20,6 +20,11 @@ public class Level3Tests {
         m.modelController.spBackground = Scene.Add(model, "BGSprite");
         m.modelController.spBackground.SetActive(false);
         view.kitToolLipstick.gameObject.AddComponent<UGUIDrag>();
+        view.lip_canvas.gameObject.AddComponent<RectTransform>();
+        view.lip_canvas.width = view.lip_canvas.height = 64;
+        var painter = view.kitToolLipstick.gameObject.AddComponent<UGUIDragPainter>();
+        painter.painter = view.lip_canvas;
+        painter.onCheckComplete.AddListener(view.OnLipstickCheckComplete);
         view.hairs = Enumerable.Range(0, 4).Select(i => Scene.Add(model, "Hair" + i).transform).ToArray();
         view.itemNecklaces = Enumerable.Range(0, 2).Select(i => Scene.Add(model, "Necklace" + i)).ToArray();
         foreach (Transform t in view.hairs.Skip(1)) { t.gameObject.SetActive(false); }
@@ -68,8 +73,25 @@ public class Level3Tests {
         return Object.FindObjectOfType<T>();
     }
 
-    [Fact]
-    public void Level3_plays_story_benches_and_story_then_saves_level_4_and_returns_to_map() {
+    /// <summary>The player drags the stick from where it rests across the lip canvas (100 x 100 around its centre),
+    /// row by row from the top, and lets go.</summary>
+    static void Paint(MakeupViewController view, int rows) {
+        var drag = view.kitToolLipstick.GetComponent<UGUIDrag>();
+        Vector3 centre = view.lip_canvas.transform.position;
+        drag.OnBeginDrag(new PointerEventData(null) { position = drag.dragTarget.position });
+        for (int row = 0; row < rows; row++) {
+            foreach (int x in new[] { -45, 45 }) {
+                drag.OnDrag(new PointerEventData(null) { position = centre + new Vector3(x, 45 - 10 * row, 0) });
+            }
+        }
+        Engine.Step();
+        drag.OnEndDrag(new PointerEventData(null) { position = centre });
+    }
+
+    [Theory]
+    [InlineData("ToolHeZi")]
+    [InlineData("ToolChunGao")]
+    public void Level3_plays_story_benches_and_story_then_saves_level_4_and_returns_to_map(string lipTool) {
         MakeupManager m = Build();
         MakeupViewController view = m.viewController;
         MakeupUIController ui = m.uiController;
@@ -92,20 +114,32 @@ public class Level3Tests {
         Assert.True(view.hairs[3].gameObject.activeSelf && !view.hairs[0].gameObject.activeSelf);
         Assert.False(view.proBar.gameObject.activeSelf);
 
-        // Lipstick: the lip box is chosen, the lips are painted and land on the face.
+        // Lipstick: with the lip box the lips are painted in its popup and land on the face; the stick paints the
+        // lip canvas, a short stroke too little, and moves out once the lips are covered.
         view.OnClickToolLipstick(first.Find("Lipstick").gameObject);
         Engine.Step();
         var choose = Popup<MakeupLipPopupController>();
-        choose.OnClickTool(choose.transform.Find("ToolHeZi").gameObject);
-        Engine.RunFrames(2);
-        Input.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2, 0), true);
-        Engine.RunFrames(3);
-        Input.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2, 0), false);
-        Engine.Step();
-        Popup<LisptickPopupController>().OnClickClose();
-        Assert.True(done("Lipstick"));
-        var lips = view.layerMakeup.Find("LayerLipstick").GetComponent<SpriteRenderer>();
-        Assert.Equal(Color.black, lips.sprite.texture.GetPixel(256, 256));
+        choose.OnClickTool(choose.transform.Find(lipTool).gameObject);
+        if (lipTool == "ToolHeZi") {
+            Engine.RunFrames(2);
+            Input.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2, 0), true);
+            Engine.RunFrames(3);
+            Input.SetMouse(new Vector3(Screen.width / 2, Screen.height / 2, 0), false);
+            Engine.Step();
+            Popup<LisptickPopupController>().OnClickClose();
+            Assert.True(done("Lipstick"));
+            var lips = view.layerMakeup.Find("LayerLipstick").GetComponent<SpriteRenderer>();
+            Assert.Equal(Color.black, lips.sprite.texture.GetPixel(256, 256));
+        } else {
+            Assert.True(Engine.RunUntil(() => view.kitToolLipstick.GetComponent<UGUIDrag>().enabled, 5));
+            Paint(view, 2);
+            Engine.Run(2);
+            Assert.False(ui.IsToolDone("Lipstick"));
+            Paint(view, 10);
+            Assert.True(done("Lipstick"));
+            Assert.False(view.kitToolLipstick.gameObject.activeSelf);
+            Assert.Equal(Color.black, view.lip_canvas.canvas.GetPixel(32, 32));
+        }
 
         // Bag puzzle: the parts fly out, each is dropped on its slot, the popup closes by itself.
         view.OnClickToolBag(first.Find("ToolBag").gameObject);
