@@ -39,24 +39,21 @@ public class Level1Tests {
             v.itemOuts[i] = spot;
         }
 
-        // Prefabs: active themselves, asleep on an inactive shelf, as assets are.
-        Transform shelf = new GameObject("Prefabs").transform;
-        shelf.gameObject.SetActive(false);
-        var wires = Prefab<WireLinkPopupController>(shelf, "WireLinkPopup");
+        var wires = Scene.Prefab<WireLinkPopupController>("WireLinkPopup");
         for (int i = 0; i < 6; i++) {
             Scene.Add(wires.transform, "hole" + i, typeof(BoxCollider2D));
             Scene.Add(wires.transform, "w" + i, typeof(RectTransform), typeof(UGUIDrag), typeof(CollisionTriggerTool), typeof(BoxCollider2D))
                 .GetComponent<CollisionTriggerTool>().onHover.AddListener(wires.OnWireHoverHole);
             Scene.Add(wires.transform, "w" + i + "_1", typeof(Image)).SetActive(false);
         }
-        var puzzle = Prefab<PuzzleScreenPopupController>(shelf, "PuzzleScreenPopup");
+        var puzzle = Scene.Prefab<PuzzleScreenPopupController>("PuzzleScreenPopup");
         for (int i = 0; i < 3; i++) {
             Scene.Add(puzzle.transform, "slot" + i, typeof(BoxCollider2D));
             Scene.Add(puzzle.pickups, "piece" + i, typeof(RectTransform), typeof(UGUIDrag), typeof(CollisionTriggerTool), typeof(BoxCollider2D))
                 .GetComponent<CollisionTriggerTool>().onHover.AddListener(puzzle.OnPartHover);
             Scene.Add(puzzle.normals, "piece" + i).transform.localPosition = new Vector3(-300 + 300 * i, -200, 0);
         }
-        var virus = Prefab<VirusPopupController>(shelf, "VirusPopup");
+        var virus = Scene.Prefab<VirusPopupController>("VirusPopup");
         virus.right.localPosition = virus.top.localPosition = new Vector3(3, 3, 0);
         foreach (var (body, burst, name) in new[] { (virus.virGreen, virus.animGreen, "green"),
                                                     (virus.virOrange, virus.animOrange, "orange"), (virus.virPink, virus.animPink, "pink") }) {
@@ -68,23 +65,6 @@ public class Level1Tests {
             burst.SetActive(false);
         }
         return m;
-    }
-
-    static T Prefab<T>(Transform shelf, string name) where T : BasePopUp {
-        T popup = Scene.Build<T>(name, shelf);
-        popup.gameObject.SetActive(true);
-        Resources.Register(name, popup.gameObject);
-        return popup;
-    }
-
-    /// <summary> The player drags the tool onto the target; the engine reports the overlap and the release. </summary>
-    static void Drop(CollisionTriggerTool tool, Component target) {
-        UGUIDrag drag = tool.drager;
-        drag.OnBeginDrag(new PointerEventData(null) { position = drag.dragTarget.position });
-        drag.OnDrag(new PointerEventData(null) { position = target.transform.position });
-        tool.OnTriggerEnter2D(target.GetComponent<Collider2D>());
-        Engine.Step();
-        drag.OnEndDrag(new PointerEventData(null) { position = target.transform.position });
     }
 
     static T Popup<T>() where T : Object {
@@ -109,22 +89,22 @@ public class Level1Tests {
         Assert.NotEqual(Vector3.zero, v.toolLuoSiDao.transform.parent.localPosition);
 
         Transform[] screws = Enumerable.Range(0, 4).Select(i => v.transform.Find("screw" + i)).ToArray();
-        foreach (Transform screw in screws) { Drop(tool, screw.Find("in")); Engine.Run(4); }
+        foreach (Transform screw in screws) { Scene.Drop(tool, screw.Find("in")); Engine.Run(4); }
         Assert.True(Engine.RunUntil(() => v.tranWire.GetComponent<BoxCollider2D>().enabled, 5));
 
         v.OnClickWirePopup();
         var wires = Popup<WireLinkPopupController>();
-        for (int i = 0; i < 6; i++) { Drop(wires.transform.Find("w" + i).GetComponent<CollisionTriggerTool>(), wires.transform.Find("hole" + i)); }
+        for (int i = 0; i < 6; i++) { Scene.Drop(wires.transform.Find("w" + i).GetComponent<CollisionTriggerTool>(), wires.transform.Find("hole" + i)); }
         Assert.True(Engine.RunUntil(() => v.itemOuts.All(s => s.GetChild(0).gameObject.activeSelf), 10));
         Assert.True(v.tranWire.GetChild(1).gameObject.activeSelf && !v.itemSmoke.activeSelf);
 
-        foreach (Transform screw in screws) { Drop(tool, screw.Find("spot/out")); Engine.Run(4); }
+        foreach (Transform screw in screws) { Scene.Drop(tool, screw.Find("spot/out")); Engine.Run(4); }
         Assert.True(Engine.RunUntil(() => v.boxScreen.enabled && !v.toolLuoSiDao.activeSelf, 5));
 
         v.OnClickScreenPopup();
         var puzzle = Popup<PuzzleScreenPopupController>();
         Engine.Run(2.5f);
-        for (int i = 0; i < 3; i++) { Drop(puzzle.pickups.Find("piece" + i).GetComponent<CollisionTriggerTool>(), puzzle.transform.Find("slot" + i)); }
+        for (int i = 0; i < 3; i++) { Scene.Drop(puzzle.pickups.Find("piece" + i).GetComponent<CollisionTriggerTool>(), puzzle.transform.Find("slot" + i)); }
         Assert.True(Engine.RunUntil(() => v.screenOK.activeSelf && v.computerTips.activeSelf, 10));
 
         v.OnClickScreenPopup();
@@ -155,7 +135,7 @@ public class Level1Tests {
         Engine.Run(1);
 
         Transform screw = v.transform.Find("screw0");
-        Drop(v.toolLuoSiDao.GetComponent<CollisionTriggerTool>(), screw.Find("in"));
+        Scene.Drop(v.toolLuoSiDao.GetComponent<CollisionTriggerTool>(), screw.Find("in"));
         Engine.Step();
         Assert.True(v.toolLuoSiDao.GetComponent<Toggle>().isOn);
         Engine.Run(3);

@@ -111,7 +111,7 @@ public class Level2Tests {
     static Transform[] Pages(PageView view, GameObject layer, int count) {
         view.gameObject.AddComponent<ActionKit>();
         view.transform.SetParent(layer.transform, false);
-        return Items(view.transform, count, "Page");
+        return Items(view.content, count, "Page");
     }
 
     static Transform Tool(GameObject go, UnityAction<CollisionTriggerTool> onHover, string child = null) {
@@ -159,7 +159,7 @@ public class Level2Tests {
         Loading.Create("SceneLevel2");
         Engine.Step();
         LipstickViewController v = m.viewController;
-        Transform page1 = v.layerPage1.transform, slot1 = v.bowl_1_1.parent, slot2 = v.bowl_1_2.parent;
+        Transform page1 = v.layerPage1.content, slot1 = v.bowl_1_1.parent, slot2 = v.bowl_1_2.parent;
 
         // Storyboard 2 closes after 4 s, the bought levels open the gate, the story's lines play, then brief 1.
         Assert.True(Engine.RunUntil(() => v.layerLipBrief1.gameObject.activeSelf, 60));
@@ -206,7 +206,7 @@ public class Level2Tests {
         Assert.True(v.benchCheckList.FindTool("lip1").isDone);
 
         // Brief 2, four lollipops broken on the board, four bowls into the pot, two oils, heating.
-        Transform page2 = v.layerPage2.transform;
+        Transform page2 = v.layerPage2.content;
         for (int i = 0; i < 4; i++) { Drop(page2.Find("Page0/Lollipop" + i), v.kitCaiBan); }
         for (int i = 0; i < 4; i++) { Drop(page2.Find("Page1/Cup" + i), v.transPositions.GetChild(i).Find("bowl/collider")); }
         Assert.All(v.kitLolliPop.transform.Cast<Transform>(), t => Assert.True(Shown(t, "Piece3") && !Shown(t, "Piece1")));

@@ -45,20 +45,14 @@ public class Level3Tests {
         Tool(ui.benchSecond.transform, "ToolShoe", view.OnHoverShoe).AddComponent<BenchTool>();
         Tool(ui.benchSecond.transform, "ToolNecklace", view.OnHoverNecklace).AddComponent<BenchTool>();
 
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        var lip = Scene.Build<MakeupLipPopupController>("ChooseLipPopup", prefabs.transform);
+        var lip = Scene.Prefab<MakeupLipPopupController>("ChooseLipPopup");
         Scene.Add(lip.transform, "ToolChunGao");
         Scene.Add(lip.transform, "ToolHeZi");
-        var bag = Scene.Build<PuzzleBagPopupController>("PuzzleBagPopup", prefabs.transform);
+        var bag = Scene.Prefab<PuzzleBagPopupController>("PuzzleBagPopup");
         for (int i = 0; i < 2; i++) {
             Scene.Add(bag.normals, "Part" + i).transform.localPosition = new Vector3(200 * i, 100, 0);
             Tool(bag.pickups, "Part" + i, bag.OnPartHover);
             Scene.Add(bag.transform, "Slot" + i, typeof(BoxCollider2D)).transform.localPosition = new Vector3(200 * i, -300, 0);
-        }
-        foreach (BasePopUp popup in new BasePopUp[] { lip, bag }) {
-            popup.gameObject.SetActive(true);
-            Resources.Register(popup.name, popup.gameObject);
         }
         return m;
     }

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WFrame;
@@ -73,21 +72,9 @@ public class Level4Tests {
         return tool;
     }
 
-    static PointerEventData At(Vector3 p) { return new PointerEventData(null) { position = p }; }
-
     /// <summary>Waits until the effect has played and nothing blocks input.</summary>
     static void Await(string effect) {
         Assert.True(Engine.RunUntil(() => AudioManager.Instance.effectsPlayed.Contains(effect) && !BlockLayer.isBlocking, 60), effect);
-    }
-
-    /// <summary>Drags the tool from where it rests onto the target and lets go.</summary>
-    static void Drop(CollisionTriggerTool tool, Collider2D onto) {
-        UGUIDrag drag = tool.drager;
-        drag.OnBeginDrag(At(drag.dragTarget.position));
-        drag.OnDrag(At(onto.transform.position));
-        tool.OnTriggerEnter2D(onto);
-        Engine.Step();
-        drag.OnEndDrag(At(onto.transform.position));
     }
 
     /// <summary>Waits until the knife may be dragged, then strokes it down.</summary>
@@ -95,12 +82,12 @@ public class Level4Tests {
         Assert.True(Engine.RunUntil(() => tool.enabled && !BlockLayer.isBlocking, 10));
         UGUIDrag drag = tool.drager;
         Vector3 p = drag.dragTarget.position;
-        drag.OnBeginDrag(At(p));
-        drag.OnDrag(At(p + new Vector3(0.3f, -0.5f, 0)));
-        drag.OnEndDrag(At(p + new Vector3(0.3f, -0.5f, 0)));
+        drag.OnBeginDrag(Scene.At(p));
+        drag.OnDrag(Scene.At(p + new Vector3(0.3f, -0.5f, 0)));
+        drag.OnEndDrag(Scene.At(p + new Vector3(0.3f, -0.5f, 0)));
     }
 
-    static void Tap(UITouch touch) { touch.OnPointerClick(At(touch.transform.position)); }
+    static void Tap(UITouch touch) { touch.OnPointerClick(Scene.At(touch.transform.position)); }
 
     /// <summary>Storyboard, the gate passed by buying the levels, story part one, then banana and berries cut.</summary>
     void PlayToJuicer() {
@@ -113,14 +100,14 @@ public class Level4Tests {
         Store.MarkPurchased(UnlockManager.all_level);
 
         Await("lv4/1");
-        Drop(knife, banana);
+        Scene.Drop(knife, banana);
         Cut(knife);
         Cut(knife);
         Await("lv4/3");
         for (int i = 0; i < 3; i++) {
             ActionKit berry = v.kitBerrys[i];
             Assert.True(Engine.RunUntil(() => berry.gameObject.activeInHierarchy && berry.transform.localPosition == berry.originalLocalPosition && !BlockLayer.isBlocking, 10));
-            Drop(knife2, berries[i]);
+            Scene.Drop(knife2, berries[i]);
             Cut(knife2);
         }
         Await("lv4/4");
@@ -137,20 +124,20 @@ public class Level4Tests {
         Tap(v.touchSwitch);
         Await("lv4/5");
         Assert.True(Engine.RunUntil(() => !BlockLayer.isBlocking && cupBanana.gameObject.activeInHierarchy, 5));
-        Drop(cupBanana, glass);
+        Scene.Drop(cupBanana, glass);
         Await("effect/pouring");
         Assert.True(Engine.RunUntil(() => v.touchSwitch.enabled && !BlockLayer.isBlocking, 10));
         Assert.Equal(1f, v.imgJuiceBanana.fillAmount);
 
         Tap(v.touchSwitch);
         Assert.True(Engine.RunUntil(() => !BlockLayer.isBlocking && cupBerry.gameObject.activeInHierarchy, 10));
-        Drop(cupBerry, glass);
+        Scene.Drop(cupBerry, glass);
         Assert.True(Engine.RunUntil(() => m.uiController.layerBench.activeSelf && !BlockLayer.isBlocking, 10));
         Assert.Equal(1f, v.imgJuiceBerry.fillAmount);
 
         // The cup is decorated from the bench: its one tool, then an item of its sidebar.
-        m.uiController.layerBench.transform.Find("ToolSticker").GetComponent<BenchTool>().OnPointerClick(At(Vector3.zero));
-        m.uiController.sidebarKit.GetComponentInChildren<SidebarKit.Item>().OnPointerClick(At(Vector3.zero));
+        m.uiController.layerBench.transform.Find("ToolSticker").GetComponent<BenchTool>().OnPointerClick(Scene.At(Vector3.zero));
+        m.uiController.sidebarKit.GetComponentInChildren<SidebarKit.Item>().OnPointerClick(Scene.At(Vector3.zero));
 
         Assert.True(Engine.RunUntil(() => BasePopUp.PopupLayer().GetComponentInChildren<PresentPopupController>() != null, 200));
         Assert.Contains("anim/lv4/11", AudioManager.Instance.musicPlayed);

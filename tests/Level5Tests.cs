@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WFrame;
@@ -46,10 +45,7 @@ public class Level5Tests {
             for (int p = 0; p < 5; p++) { Scene.Add(stitches, "stitch").transform.localPosition = new Vector3(p, 0, 0); }
         }
 
-        // The prefab is an asset: active itself, under an inactive holder so it never runs.
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        var popup = Scene.Build<DesignDressPopupController>("DesignDressPopup", holder.transform);
+        var popup = Scene.Prefab<DesignDressPopupController>("DesignDressPopup");
         var pui = popup.gameObject.AddComponent<DesignDressPopupUIController>();
         Scene.Fill(pui);
         popup.canvasTop.gameObject.AddComponent<GraphicRaycaster>();
@@ -63,24 +59,18 @@ public class Level5Tests {
             data.targetNode.onResetState.AddListener(popup.OnResetTargetNode);
         }
         popup.firstData = pui.layerBench.transform.Find("ToolPainter").GetComponent<SidebarData>();
-        popup.gameObject.SetActive(true);
-        Resources.Register("DesignDressPopup", popup.gameObject);
         return m;
-    }
-
-    static PointerEventData At(Vector3 p) {
-        return new PointerEventData(null) { position = p };
     }
 
     /// <summary>Drags the bench tool onto the spot and holds it there until the spot is repaired, then lets go.</summary>
     static void Drop(Transform tool, Collider2D spot) {
         var drag = tool.GetComponent<UGUIDrag>();
         Vector3 to = spot.transform.position;
-        drag.OnBeginDrag(At(tool.position));
-        drag.OnDrag(At(to));
+        drag.OnBeginDrag(Scene.At(tool.position));
+        drag.OnDrag(Scene.At(to));
         tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(spot);
         Assert.True(Engine.RunUntil(() => !spot || !spot.gameObject.activeInHierarchy, 10));
-        drag.OnEndDrag(At(to));
+        drag.OnEndDrag(Scene.At(to));
         Engine.Run(0.5f);
     }
 
@@ -97,7 +87,7 @@ public class Level5Tests {
     /// <summary>Taps the sidebar item (from 1).</summary>
     static void Pick(DesignDressPopupController popup, int index) {
         Transform items = popup.GetComponent<DesignDressPopupUIController>().sidebarKit.content;
-        items.Find("Item" + index).GetComponent<SidebarKit.Item>().OnPointerClick(At(Vector3.zero));
+        items.Find("Item" + index).GetComponent<SidebarKit.Item>().OnPointerClick(Scene.At(Vector3.zero));
     }
 
     /// <summary>A finger stroke across the screen (768x1024) from a to b.</summary>

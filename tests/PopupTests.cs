@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using WFrame;
 using Xunit;
@@ -13,8 +12,8 @@ public class PopupTests {
         protected override void OnLoadingRemoved() { }
     }
 
-    /// <summary>The scene: its page, the main camera, the tagged main canvas and the popup layer's canvas; the prefab registered.</summary>
-    static Page Stage(BasePopUp prefab) {
+    /// <summary>The scene: its page, the main camera, the tagged main canvas and the popup layer's canvas.</summary>
+    static Page Stage() {
         var page = Scene.Build<Page>();
         page.gameObject.SetActive(true);
         var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
@@ -22,26 +21,14 @@ public class PopupTests {
         cam.GetComponent<Camera>().orthographicSize = Screen.height / 200f; // 100 pixels a unit
         new GameObject("Canvas", typeof(Canvas)) { tag = "Canvas" };
         new GameObject(BasePopUp.PopupLayerName, typeof(Canvas));
-        prefab.gameObject.SetActive(true);
-        Resources.Register(prefab.name, prefab.gameObject);
         return page;
-    }
-
-    static T Prefab<T>(string name) where T : BasePopUp {
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        return Scene.Build<T>(name, prefabs.transform);
-    }
-
-    static PointerEventData At(Vector3 p) {
-        return new PointerEventData(null) { position = p };
     }
 
     [Fact]
     public void Photo_popup_captures_the_zone_shows_it_and_saves_the_png_or_says_it_cannot() {
         Scene.Fresh();
         Application.platform = RuntimePlatform.Android;
-        var prefab = Prefab<PhonePopupController>("PhonePopup");
+        var prefab = Scene.Prefab<PhonePopupController>("PhonePopup");
         Scene.Fill(prefab.gameObject.AddComponent<PhoneUIController>());
         foreach (ActionKit b in new[] { prefab.btnCamera, prefab.btnDownload, prefab.btnClose }) { b.gameObject.AddComponent<UITouch>(); }
         prefab.picture.gameObject.AddComponent<AspectRatioFitter>();
@@ -50,7 +37,7 @@ public class PopupTests {
         Scene.Add(prefab.transform, "Container", typeof(UGUIDrag)).transform.localPosition = new Vector3(0, 300, 0);
         Scene.Add(prefab.camereZone.transform, "LB").transform.localPosition = new Vector3(-1, -1, 0);
         Scene.Add(prefab.camereZone.transform, "RT").transform.localPosition = new Vector3(2, 1, 0);
-        Stage(prefab);
+        Stage();
 
         var popup = BasePopUp.Show<PhonePopupController>("PhonePopup");
         var ui = popup.GetComponent<PhoneUIController>();
@@ -105,7 +92,7 @@ public class PopupTests {
     [Fact]
     public void Camera_puzzle_pieces_fly_in_three_drops_assemble_it_and_the_popup_closes_once() {
         Scene.Fresh();
-        var prefab = Prefab<PuzzleCameraPopupController>("PuzzleCameraPopup");
+        var prefab = Scene.Prefab<PuzzleCameraPopupController>("PuzzleCameraPopup");
         prefab.handTip.gameObject.SetActive(false);
         for (int i = 0; i < 3; i++) {
             var normal = Scene.Add(prefab.normals, "Part" + i).transform;
@@ -116,7 +103,7 @@ public class PopupTests {
             piece.GetComponent<CollisionTriggerTool>().onHover.AddListener(prefab.OnPartHover);
             Scene.Add(prefab.transform, "Slot" + i, typeof(BoxCollider2D)).transform.localPosition = new Vector3(100 * i, -200, 0);
         }
-        Page page = Stage(prefab);
+        Page page = Stage();
 
         var popup = BasePopUp.Show<PuzzleCameraPopupController>("PuzzleCameraPopup");
         int closed = 0;
@@ -143,8 +130,9 @@ public class PopupTests {
         for (int i = 0; i < 3; i++) {
             Transform piece = popup.pickups.Find("Part" + i), slot = popup.transform.Find("Slot" + i);
             var drag = piece.GetComponent<UGUIDrag>();
-            drag.OnBeginDrag(At(piece.position));
-            drag.OnDrag(At(slot.position));
+            page.togetherParticle.Stop();
+            drag.OnBeginDrag(Scene.At(piece.position));
+            drag.OnDrag(Scene.At(slot.position));
             piece.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(slot.GetComponent<Collider2D>());
             Engine.Step();
             Assert.Null(piece.GetComponent<CollisionTriggerTool>()); // placed: no longer draggable
@@ -203,9 +191,9 @@ public class PopupTests {
         Assert.Equal(1, calls);
 
         // Dragged to the glass and let go: the bottle comes home and the cap goes back on.
-        drag.OnBeginDrag(At(bottle.transform.position));
-        drag.OnDrag(At(new Vector3(3, 2, 0)));
-        drag.OnEndDrag(At(new Vector3(3, 2, 0)));
+        drag.OnBeginDrag(Scene.At(bottle.transform.position));
+        drag.OnDrag(Scene.At(new Vector3(3, 2, 0)));
+        drag.OnEndDrag(Scene.At(new Vector3(3, 2, 0)));
         Engine.Run(1);
         Assert.Equal(Vector3.zero, bottle.transform.position);
         Assert.Equal(new Vector3(0, 80, 0), bottle.itemCap.localPosition);

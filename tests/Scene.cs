@@ -22,6 +22,10 @@ static class Scene {
         WFrame.GameData.SharedData.Clear();
         UnlockManager.instance.Init();
         UnlockManager.currentLv = 1;
+        UnlockManager.full_version = "full_version";
+        UnlockManager.all_content = "all_content";
+        UnlockManager.all_level = "all_level";
+        UnlockManager.no_ads = "no_ads";
     }
 
     /// <summary>An inactive object holding T with its empty serialized fields filled; SetActive(true) wakes it as
@@ -42,15 +46,33 @@ static class Scene {
         return go;
     }
 
-    /// <summary>The player drags the tool onto the target, the physics reports the overlap for the frames, and
-    /// the player lets go (unless the drag was taken away meanwhile).</summary>
-    public static void Drop(Transform tool, Transform target, int frames = 1) {
-        var drag = tool.GetComponent<UGUIDrag>();
-        drag.OnBeginDrag(new PointerEventData(null) { position = tool.position });
-        drag.OnDrag(new PointerEventData(null) { position = target.position });
-        tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(target.GetComponent<Collider2D>());
+    /// <summary>A prefab: active itself, asleep on an inactive shelf as assets are, and served by Resources under
+    /// its name.</summary>
+    public static T Prefab<T>(string name) where T : Component {
+        var shelf = new GameObject("Prefabs");
+        shelf.SetActive(false);
+        T prefab = Build<T>(name, shelf.transform);
+        prefab.gameObject.SetActive(true);
+        Resources.Register(name, prefab.gameObject);
+        return prefab;
+    }
+
+    /// <summary>The pointer at the world position.</summary>
+    public static PointerEventData At(Vector3 p) {
+        return new PointerEventData(null) { position = p };
+    }
+
+    /// <summary>The player drags the tool (the object with the trigger) from where it rests onto the target, the
+    /// physics reports the overlap for the frames, and the player lets go (unless the drag was taken away
+    /// meanwhile).</summary>
+    public static void Drop(Component tool, Component target, int frames = 1) {
+        var trigger = tool.GetComponent<CollisionTriggerTool>();
+        UGUIDrag drag = trigger.drager;
+        drag.OnBeginDrag(At(drag.dragTarget.position));
+        drag.OnDrag(At(target.transform.position));
+        trigger.OnTriggerEnter2D(target.GetComponent<Collider2D>());
         Engine.RunFrames(frames);
-        if (drag) { drag.OnEndDrag(new PointerEventData(null) { position = target.position }); }
+        if (drag) { drag.OnEndDrag(At(target.transform.position)); }
     }
 
     /// <summary>Fills the script's empty serialized fields: objects and components as children named by the

@@ -64,12 +64,14 @@ public class StoryMapTests {
         Scene.Fresh();
         UnlockManager.instance.SetMapLevel(mapLevel);
         if (storyDone) { GameData.SharedData["FINISHSTORY"] = 1; }
+        Resources.Register("story/1", new AudioClip { length = 10 });
         StoryController story = NewStory();
 
         Engine.Run(2.9f);
         Assert.False(story.btnSkip.gameObject.activeSelf);
         Engine.Run(0.7f);
         Assert.True(story.btnSkip.gameObject.activeSelf && story.btnSkip.raycastTarget);
+        Assert.True(AudioManager.Instance.musicSources["story/1"].isPlaying);
 
         story.OnClickSkip();
         Engine.Run(0.3f);
@@ -199,15 +201,23 @@ public class StoryMapTests {
         Scene.Fresh();
         MapManager map = NewMap();
         Engine.Run(1.5f);
-        try {
-            foreach (bool flag in new[] { false, true }) {
-                GameKit.DEBUG.UNLOCK_MAP_LEVEL = flag;
-                for (int i = 0; i < 12; i++) {
-                    map.viewController.DebugUnLockMap();
-                    Engine.Run(0.2f);
-                }
-                Assert.Equal(flag ? 7 : 1, UnlockManager.instance.GetUnlockMapLevel());
+        System.Action<int, float> taps = (count, gap) => {
+            for (int i = 0; i < count; i++) {
+                map.viewController.DebugUnLockMap();
+                Engine.Run(gap);
             }
+        };
+        try {
+            taps(12, 0.2f);
+            Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+            GameKit.DEBUG.UNLOCK_MAP_LEVEL = true;
+            // The first tap stamps the time; the eleventh tap after it comes past the 5 s and starts over.
+            taps(12, 0.48f);
+            Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+            taps(10, 0.2f);
+            Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
+            taps(1, 0.2f);
+            Assert.Equal(7, UnlockManager.instance.GetUnlockMapLevel());
         } finally {
             GameKit.DEBUG.UNLOCK_MAP_LEVEL = false;
         }
