@@ -22,7 +22,7 @@ public abstract class BaseStoryView : MonoBehaviour {
         MAX = 8
     }
 
-    /// <summary> Raised once the story's assets are ready (a frame after StartPreLoad). </summary>
+    /// <summary> Raised a frame after StartPreLoad. </summary>
     public event Action OnPreloaded;
 
     public GameObject storyPanel;
@@ -45,7 +45,7 @@ public abstract class BaseStoryView : MonoBehaviour {
 
     public abstract void OnExit();
 
-    /// <summary> Loads what the story needs, then raises OnPreloaded on the next frame. </summary>
+    /// <summary> Raises OnPreloaded on the next frame; it loads nothing. </summary>
     public void StartPreLoad() {
         StartCoroutine(PreLoad());
     }

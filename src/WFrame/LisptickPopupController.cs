@@ -40,7 +40,7 @@ public class LisptickPopupController : BasePopUp {
         if (painter != null) {
             GameData.Instance.AddObject(ModelInfo.CLONE_LAYER_LIPSTICK, CreateLipLayer());
         }
-        // Added before base.OnClose so the view takes the layer when the close event is raised.
+        // Close raises onCloseEvent once OnClose returns, so the view takes the layer then.
         onCloseEvent.AddListener(delegate() {
             if (MakeupManager.Instance != null) {
                 MakeupManager.Instance.viewController.OnUpdateLipstick();

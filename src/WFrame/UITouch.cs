@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// A touchable UI element: shrinks a little while pressed and raises onTouchClick on a click.
 /// </summary>
 public class UITouch : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler {
-    /// <summary> The scale the element shows when not pressed; its own scale at Awake unless set. </summary>
+    /// <summary> The scale the element shows when not pressed; Awake sets it to the element's own scale. </summary>
     public Vector3 baseScale = Vector3.one;
     /// <summary> The part of baseScale shown while pressed. </summary>
     public float pressScale = 0.9f;
