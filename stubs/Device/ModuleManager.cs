@@ -1,5 +1,5 @@
-// Stand-in for the studio's ads/purchase module (its ModuleManager): records the modules the pages enter
-// and the more-games page being asked for; shows nothing.
+// Stand-in for the studio's ads/purchase module (its ModuleManager): records the modules the pages enter;
+// shows nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,9 +25,6 @@ public class ModuleManager {
     /// <summary> The module names entered, in order. </summary>
     public readonly List<string> enteredModules = new List<string>();
 
-    /// <summary> How many times the more-games page was asked for. </summary>
-    public int moreGamesShown;
-
     /// <summary> Enters the named module (the flag is the module's own option). </summary>
     public void EnterModule(string name, bool b = true) {
         enteredModules.Add(name);
@@ -35,6 +32,5 @@ public class ModuleManager {
 
     /// <summary> Opens the studio's more-games page. </summary>
     public void ShowMoreGames() {
-        moreGamesShown++;
     }
 }

@@ -12,9 +12,6 @@ public class SharePlugin {
     /// <summary> Whether the phone accepts a save (true by default). </summary>
     public bool saveSucceeds = true;
 
-    /// <summary> Titles of the images saved, in order. </summary>
-    public readonly List<string> savedTitles = new List<string>();
-
     /// <summary> Bytes of the images saved, in order. </summary>
     public readonly List<byte[]> savedImages = new List<byte[]>();
 
@@ -27,7 +24,6 @@ public class SharePlugin {
         if (saveSucceeds && bytes != null) {
             var copy = new byte[Math.Min(length, bytes.Length)];
             Array.Copy(bytes, copy, copy.Length);
-            savedTitles.Add(title);
             savedImages.Add(copy);
             m_Manager.RaiseImageSaved(true);
         }

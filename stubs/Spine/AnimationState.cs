@@ -5,20 +5,13 @@ using System.Collections.Generic;
 namespace Spine {
     /// <summary>
     /// Records what is set or queued on each track and advances it when told. Start is raised when an animation
-    /// begins on a track, Complete when a non-looping one reaches its end. Each animation lasts
-    /// <see cref="defaultDuration"/> unless <see cref="durations"/> names it.
+    /// begins on a track, Complete when a non-looping one reaches its end. Each animation lasts one second.
     /// </summary>
     public class AnimationState {
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
 
         public event TrackEntryDelegate Start;
         public event TrackEntryDelegate Complete;
-
-        /// <summary>Length in seconds of an animation not listed in <see cref="durations"/>.</summary>
-        public float defaultDuration = 1f;
-
-        /// <summary>Length in seconds by animation name.</summary>
-        public readonly Dictionary<string, float> durations = new Dictionary<string, float>();
 
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
 
@@ -94,10 +87,9 @@ namespace Spine {
         }
 
         TrackEntry NewEntry(int trackIndex, string animationName, bool loop) {
-            float length = animationName != null && durations.TryGetValue(animationName, out float d) ? d : defaultDuration;
             return new TrackEntry {
                 trackIndex = trackIndex,
-                Animation = new Animation(animationName, length),
+                Animation = new Animation(animationName, 1f),
                 loop = loop
             };
         }

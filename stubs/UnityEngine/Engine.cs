@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine {
     public static class Engine {
         /// <summary>Seconds of game time one frame takes.</summary>
-        public static float frameDeltaTime = 1f / 60f;
+        public static readonly float frameDeltaTime = 1f / 60f;
 
         /// <summary>Errors a script raised during the frames (the engine logs them and goes on).</summary>
         public static readonly List<Exception> errors = new List<Exception>();

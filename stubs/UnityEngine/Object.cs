@@ -15,10 +15,6 @@ namespace UnityEngine {
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() {
-            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        }
-
         public override string ToString() {
             return name + " (" + GetType().Name + ")";
         }
@@ -28,7 +24,7 @@ namespace UnityEngine {
         }
 
         public override int GetHashCode() {
-            return GetInstanceID();
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
         static bool IsNull(Object o) {

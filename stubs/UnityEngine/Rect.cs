@@ -12,9 +12,5 @@ namespace UnityEngine {
             this.width = width;
             this.height = height;
         }
-
-        public override string ToString() {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-        }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine.SceneManagement {
         /// <summary>The scene names asked for, in order.</summary>
         public static readonly List<string> loadHistory = new List<string>();
 
-        public static event Action<string> sceneLoaded;
-
         static SceneManager() {
             Engine.onReset += () => {
                 builders.Clear();
@@ -52,7 +50,6 @@ namespace UnityEngine.SceneManagement {
             if (builders.TryGetValue(sceneName, out Action build)) {
                 build();
             }
-            sceneLoaded?.Invoke(sceneName);
         }
     }
 }
