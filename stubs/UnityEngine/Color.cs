@@ -24,11 +24,11 @@ namespace UnityEngine {
         public static Color red { get { return new Color(1, 0, 0, 1); } }
 
         public static bool operator ==(Color x, Color y) {
-            return Math.Abs(x.r - y.r) < 1e-4f && Math.Abs(x.g - y.g) < 1e-4f && Math.Abs(x.b - y.b) < 1e-4f && Math.Abs(x.a - y.a) < 1e-4f;
+            return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
         }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
 
-        public override bool Equals(object other) { return other is Color c && r == c.r && g == c.g && b == c.b && a == c.a; }
+        public override bool Equals(object other) { return other is Color c && this == c; }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
         public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
