@@ -28,7 +28,7 @@ namespace UnityEngine {
                 CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map, 0);
             }
             root.m_ActiveSelf = false;
-            foreach (GameObject go in AllOf(root)) {
+            foreach (GameObject go in Engine.Subtree(root)) {
                 Engine.objects.Add(go);
                 foreach (Component c in go.m_Components) {
                     if (c is MonoBehaviour mb) { Engine.behaviours.Add(mb); }
@@ -39,15 +39,6 @@ namespace UnityEngine {
             if (parent != null) { t.SetParent(parent, false); }
             root.SetActive(original.m_ActiveSelf);
             return root;
-        }
-
-        static IEnumerable<GameObject> AllOf(GameObject go) {
-            yield return go;
-            foreach (Transform child in go.transform.m_Children) {
-                foreach (GameObject g in AllOf(child.m_GameObject)) {
-                    yield return g;
-                }
-            }
         }
 
         static GameObject Build(GameObject original, Dictionary<object, object> map) {

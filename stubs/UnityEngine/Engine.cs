@@ -169,7 +169,7 @@ namespace UnityEngine {
             CallMessage(mb, "OnDisable", null);
         }
 
-        static IEnumerable<GameObject> Subtree(GameObject go) {
+        internal static IEnumerable<GameObject> Subtree(GameObject go) {
             yield return go;
             foreach (Transform child in go.transform.m_Children.ToArray()) {
                 foreach (GameObject g in Subtree(child.m_GameObject)) {
