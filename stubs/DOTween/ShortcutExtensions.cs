@@ -18,11 +18,7 @@ namespace DG.Tweening {
         }
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration) {
-            return Float(target, () => target.position.x, x => {
-                Vector3 p = target.position;
-                p.x = x;
-                target.position = p;
-            }, endValue, duration);
+            return Axis(target, () => target.position, v => target.position = v, false, endValue, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) {
@@ -30,19 +26,11 @@ namespace DG.Tweening {
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) {
-            return Float(target, () => target.localPosition.x, x => {
-                Vector3 p = target.localPosition;
-                p.x = x;
-                target.localPosition = p;
-            }, endValue, duration);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, false, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) {
-            return Float(target, () => target.localPosition.y, y => {
-                Vector3 p = target.localPosition;
-                p.y = y;
-                target.localPosition = p;
-            }, endValue, duration);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, true, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) {
@@ -111,8 +99,13 @@ namespace DG.Tweening {
             return DOTween.Make<Vector3, VectorOptions>(target, getter, setter, endValue, duration, interpolate ?? DOTween.Lerp);
         }
 
-        static Tweener Float(Transform target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) {
-            return DOTween.Make<float, NoOptions>(target, getter, setter, endValue, duration, DOTween.Lerp);
+        /// <summary>Tweens the x (or, with <paramref name="y"/>, the y) of the position that getter and setter reach.</summary>
+        static Tweener Axis(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, bool y, float endValue, float duration) {
+            return DOTween.Make<float, NoOptions>(target, () => y ? getter().y : getter().x, f => {
+                Vector3 p = getter();
+                if (y) { p.y = f; } else { p.x = f; }
+                setter(p);
+            }, endValue, duration, DOTween.Lerp);
         }
 
         static Func<Vector3, Vector3, float, Vector3> Rotation(RotateMode mode) {
