@@ -43,6 +43,15 @@ namespace DG.Tweening {
             return new TweenerCore<T, T, TOptions>(target, getter, setter, endValue, duration, interpolate);
         }
 
+        /// <summary>Fades the alpha of the color that getter and setter reach, as DOFade does on a sprite or image.</summary>
+        internal static Tweener Fade(object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration) {
+            return Make<float, NoOptions>(target, () => getter().a, a => {
+                Color c = getter();
+                c.a = a;
+                setter(c);
+            }, endValue, duration, Lerp);
+        }
+
         static bool IsTargetOf(object tweenTarget, object target) {
             if (ReferenceEquals(tweenTarget, target)) { return true; }
             return target is GameObject go && tweenTarget is Component c && ReferenceEquals(c.gameObject, go);

@@ -8,11 +8,7 @@ namespace DG.Tweening {
     public static class DOTweenModuleUI {
         /// <summary>Fades the image's color alpha.</summary>
         public static Tweener DOFade(this Image target, float endValue, float duration) {
-            return DOTween.Make<float, NoOptions>(target, () => target.color.a, a => {
-                Color c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration, DOTween.Lerp);
+            return DOTween.Fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) {
