@@ -1,7 +1,2 @@
-namespace WFrame.GAMEKIT {
-    /// <summary>
-    /// Holds the WFrame.GAMEKIT namespace, which some files import; it has no other members.
-    /// </summary>
-    internal static class GameKitNamespace {
-    }
-}
+// Declares the WFrame.GAMEKIT namespace, which some files import; nothing is in it.
+namespace WFrame.GAMEKIT { }
