@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Object): base of every engine object; destroy, instantiate and the
 // "destroyed equals null" rule.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
     public class Object {
