@@ -4,13 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
     public static class Engine {
         /// <summary>Seconds of game time one frame takes.</summary>
-        public static float frameDeltaTime = 1f / 60f;
+        public static readonly float frameDeltaTime = 1f / 60f;
 
         /// <summary>Errors a script raised during the frames (the engine logs them and goes on).</summary>
         public static readonly List<Exception> errors = new List<Exception>();
@@ -169,7 +168,7 @@ namespace UnityEngine {
             CallMessage(mb, "OnDisable", null);
         }
 
-        static IEnumerable<GameObject> Subtree(GameObject go) {
+        internal static IEnumerable<GameObject> Subtree(GameObject go) {
             yield return go;
             foreach (Transform child in go.transform.m_Children.ToArray()) {
                 foreach (GameObject g in Subtree(child.m_GameObject)) {

@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Object): base of every engine object; destroy, instantiate and the
 // "destroyed equals null" rule.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
     public class Object {
@@ -15,10 +13,6 @@ namespace UnityEngine {
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() {
-            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        }
-
         public override string ToString() {
             return name + " (" + GetType().Name + ")";
         }
@@ -28,7 +22,7 @@ namespace UnityEngine {
         }
 
         public override int GetHashCode() {
-            return GetInstanceID();
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
         static bool IsNull(Object o) {
