@@ -71,14 +71,14 @@ public class Level3Tests {
     static void Paint(MakeupViewController view, int rows) {
         var drag = view.kitToolLipstick.GetComponent<UGUIDrag>();
         Vector3 centre = view.lip_canvas.transform.position;
-        drag.OnBeginDrag(new PointerEventData(null) { position = drag.dragTarget.position });
+        drag.OnBeginDrag(Scene.At(drag.dragTarget.position));
         for (int row = 0; row < rows; row++) {
             foreach (int x in new[] { -45, 45 }) {
-                drag.OnDrag(new PointerEventData(null) { position = centre + new Vector3(x, 45 - 10 * row, 0) });
+                drag.OnDrag(Scene.At(centre + new Vector3(x, 45 - 10 * row, 0)));
             }
         }
         Engine.Step();
-        drag.OnEndDrag(new PointerEventData(null) { position = centre });
+        drag.OnEndDrag(Scene.At(centre));
     }
 
     [Theory]
