@@ -130,13 +130,13 @@ public class Level2Tests {
             Engine.Run(0.5f);
             Assert.True(Engine.RunUntil(() => drag.isActiveAndEnabled && target.gameObject.activeInHierarchy && !BlockLayer.isBlocking, 60), tool.name);
         }
-        drag.OnBeginDrag(new PointerEventData(null) { position = drag.dragTarget.position });
-        drag.OnDrag(new PointerEventData(null) { position = target.transform.position });
+        drag.OnBeginDrag(Scene.At(drag.dragTarget.position));
+        drag.OnDrag(Scene.At(target.transform.position));
         if (Vector2.Distance(drag.dragTarget.position, target.transform.position) < 0.01f) {
             tool.GetComponent<CollisionTriggerTool>().OnTriggerEnter2D(target.GetComponent<Collider2D>());
         }
         Engine.Step();
-        drag.OnEndDrag(new PointerEventData(null) { position = target.transform.position });
+        drag.OnEndDrag(Scene.At(target.transform.position));
     }
 
     /// <summary>The player taps the heater switch once it takes taps.</summary>
