@@ -115,6 +115,8 @@ public class VirusPopupController : BasePopUp
 		UITouch t = item.GetComponent<UITouch>();
 		t.onTouchClick.AddListener(() =>
 		{
+			// A virus bursts once: later taps on it are not taken.
+			t.enabled = false;
 			OnClickVirus(item);
 		});
 		StartVirusAnim(item);
@@ -143,7 +145,7 @@ public class VirusPopupController : BasePopUp
 
 		// Endless wander: each pass picks a random point inside the left/right/bottom/top bounds
 		// and moves there at 1 world unit per second. The sequence is not auto-killed so it can be
-		// restarted when each move ends.
+		// restarted when each move ends; its target is the virus, so item.DOKill stops it too.
 		Sequence seq = DOTween.Sequence();
 		seq.AppendCallback(delegate
 		{
@@ -161,7 +163,7 @@ public class VirusPopupController : BasePopUp
 					seq.Restart();
 				});
 		});
-		seq.SetAutoKill(false).Play();
+		seq.SetAutoKill(false).SetTarget(item).Play();
 	}
 
 	void PlayLiveRandomSounds(bool play)

@@ -110,8 +110,11 @@ public class Level1Tests {
         v.OnClickScreenPopup();
         var virus = Popup<VirusPopupController>();
         for (int i = 0; i < 10; i++) {
-            virus.layerVirus.GetChild(0).GetComponent<UITouch>().OnPointerClick(new PointerEventData(null));
+            var touch = virus.layerVirus.GetChild(0).GetComponent<UITouch>();
+            touch.OnPointerClick(new PointerEventData(null));
+            if (i == 0) { touch.OnPointerClick(new PointerEventData(null)); } // tapped again while it bursts
             Engine.Run(0.8f);
+            if (i == 0) { Assert.Equal(3, virus.layerVirus.childCount); } // one cleared, one new
         }
 
         // The view ends, story part four plays, and the level completes.
