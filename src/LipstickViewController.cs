@@ -163,6 +163,7 @@ public class LipstickViewController : BaseView
     bool doingMakeLip1 = false;
     bool doingMakeLip2 = false;
 
+    Coroutine scheduleProgress;
     Sequence seqWater;
 
     /// <summary>
@@ -789,7 +790,7 @@ public class LipstickViewController : BaseView
         {
             if (doneMakeLip1)
             {
-                StopCoroutine(OnScheduleProgress1());
+                StopCoroutine(scheduleProgress);
                 ScheduleWater(false);
                 doingMakeLip1 = false;
 
@@ -800,14 +801,14 @@ public class LipstickViewController : BaseView
             }
             else
             {
-                StartCoroutine(OnScheduleProgress1());
+                scheduleProgress = StartCoroutine(OnScheduleProgress1());
             }
         }
         else if (doingMakeLip2)
         {
             if (doneMakeLip2)
             {
-                StopCoroutine(OnScheduleProgress1());
+                StopCoroutine(scheduleProgress);
                 ScheduleWater(false);
                 doingMakeLip2 = false;
 
@@ -818,7 +819,7 @@ public class LipstickViewController : BaseView
             }
             else
             {
-                StartCoroutine(OnScheduleProgress1());
+                scheduleProgress = StartCoroutine(OnScheduleProgress1());
             }
         }
     }
