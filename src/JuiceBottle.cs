@@ -35,7 +35,7 @@ public class JuiceBottle : MonoBehaviour
     {
         if(null != itemCap)
         {
-            capOriginalPosition = itemCap.localPosition;
+            capOriginalPosition = itemCap.anchoredPosition;
         }
         if(null != water)
         {
