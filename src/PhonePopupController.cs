@@ -265,6 +265,8 @@ public class PhonePopupController : BasePopUp
         }
         StartCoroutine(CaptureByRect(rect, (t) =>
         {
+            // Only the PNG bytes in m_bytes are kept from a download, so its texture goes.
+            Destroy(t);
             downloading = false;
             btnDownload.gameObject.SetActive(true);
             uiController.layerSidebar.gameObject.SetActive(true);
