@@ -35,8 +35,8 @@ public class TestViewController : BaseView
         Manager = TestManager.Instance;
         uiController = (TestUIController) Manager.uiController;
         viewController = (TestViewController) Manager.viewController;
-        anim.state.SetAnimation(0, "huxidonghua", true);
         anim.AnimationName = "1";
+        anim.state.SetAnimation(0, "huxidonghua", true);
 
         yield return new WaitForEndOfFrame();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -84,7 +85,7 @@ public class Level7AndTestSceneTests {
             foreach (string message in new[] { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnGUI" }) {
                 Assert.Contains(message + Environment.NewLine, log.ToString());
             }
-            Assert.Equal("huxidonghua loop", track0[0]);
+            Assert.Equal("huxidonghua loop", track0.Last()); // track 0 is left with the breathing loop
             Assert.DoesNotContain("started a new animation", log.ToString());
 
             Input.SetKey(KeyCode.A, true);
