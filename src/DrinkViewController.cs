@@ -180,7 +180,7 @@ public class DrinkViewController : BaseView
         // stage. An index past the last child hides every stage.
         for (int i = 0; i < kitBanana.transform.childCount; i++)
         {
-            var active = i == index ? true : false;
+            var active = i == index;
             kitBanana.transform.GetChild(i).gameObject.SetActive(active);
         }
     }
@@ -589,7 +589,7 @@ public class DrinkViewController : BaseView
     {
         for (int i = 0; i < transZhuan.childCount; i++)
         {
-            var active = i == index ? true : false;
+            var active = i == index;
             transZhuan.GetChild(i).gameObject.SetActive(active);
         }
     }
@@ -669,7 +669,7 @@ public class DrinkViewController : BaseView
         // Only the first 3 children are toggled, so panelBananas must have at least 3 children.
         for (int j = 0; j < 3; j++)
         {
-            var active = j == index ? true : false;
+            var active = j == index;
             panelBananas.GetChild(j).gameObject.SetActive(active);
         }
     }
@@ -677,7 +677,7 @@ public class DrinkViewController : BaseView
     {
         for (int j = 0; j < 3; j++)
         {
-            var active = j == index ? true : false;
+            var active = j == index;
             panelBerrys.GetChild(j).gameObject.SetActive(active);
         }
     }

@@ -1341,7 +1341,7 @@ public class LipstickViewController : BaseView
         for (int i = 0; i < layer.childCount; ++i)
         {
             // Child i shows the digit i + 1, so exactly one child is active.
-            bool act = i == num - 1 ? true : false;
+            bool act = i == num - 1;
             layer.GetChild(i).gameObject.SetActive(act);
         }
     }
@@ -1569,7 +1569,7 @@ public class LipstickViewController : BaseView
     {
         for (int i = 0; i < item.childCount; ++i)
         {
-            bool act = i == index ? true : false;
+            bool act = i == index;
             item.GetChild(i).gameObject.SetActive(act);
         }
     }

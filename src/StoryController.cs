@@ -41,7 +41,7 @@ public class StoryController : BaseStoryView {
         else {
             if (GameData.SharedData.ContainsKey(FINISHSTORY)) {
                 int value = (int)GameData.SharedData[FINISHSTORY];
-                canShowSkip = value == 1 ? true : false; 
+                canShowSkip = value == 1; 
             }
         }
         btnSkip.gameObject.SetActive(false);

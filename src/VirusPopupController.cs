@@ -276,7 +276,7 @@ public class VirusPopupController : BasePopUp
 	{
 		for (int i = 0; i < item.childCount; i++)
 		{
-			bool open = i == index ?true:false;
+			bool open = i == index;
 			item.GetChild(i).gameObject.SetActive(open);
 		}
 	}
