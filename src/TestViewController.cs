@@ -33,8 +33,8 @@ public class TestViewController : BaseView
     IEnumerator Start()
     {
         Manager = TestManager.Instance;
-        uiController = (TestUIController) Manager.uiController;
-        viewController = (TestViewController) Manager.viewController;
+        uiController = Manager.uiController;
+        viewController = Manager.viewController;
         anim.AnimationName = "1";
         anim.state.SetAnimation(0, "huxidonghua", true);
 
@@ -59,7 +59,7 @@ public class TestViewController : BaseView
     {
     }
 
-    private bool aaaa = false;
+    private bool isDrawing = false;
     private int index = 0;
 
 
@@ -85,14 +85,14 @@ public class TestViewController : BaseView
     /// </summary>
     void LateUpdate()
     {
-        if (Input.GetMouseButton(0) && aaaa)
+        if (Input.GetMouseButton(0) && isDrawing)
         {
             Debug.Log("aaaaaaa");
             painter.Drawing(UnityEngine.Input.mousePosition);
         }
         else if (Input.GetMouseButtonUp(0))
         {
-            aaaa = false;
+            isDrawing = false;
             painter.EndDraw();
             Debug.Log("bbbbb");
         }
@@ -104,7 +104,7 @@ public class TestViewController : BaseView
     /// </summary>
     public void OnClick()
     {
-            aaaa = true;
+            isDrawing = true;
 
         Debug.Log("aaaaaaa" + Input.mousePosition);
         painter.Drawing(UnityEngine.Input.mousePosition);
@@ -112,7 +112,7 @@ public class TestViewController : BaseView
 
     public void OnEnd()
     {
-        aaaa = false;
+        isDrawing = false;
         Debug.Log("bbbbb" + Input.mousePosition);
     }
 
