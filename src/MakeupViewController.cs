@@ -157,26 +157,26 @@ public class MakeupViewController : BaseView {
                 particlePos.y += 2f;
                 GamePageManager.PlayParticle (EGameParticle.TOGETHER, particlePos);
 
-                this.proBar.progress = (float)this.m_hairShowIndex / (float)(this.hairs.Length - 1);
+                this.proBar.progress = (float)this.m_hairShowIndex / (this.hairs.Length - 1);
                 this.hairs [this.m_hairShowIndex - 1].gameObject.SetActive (false);
                 this.hairs [this.m_hairShowIndex].gameObject.SetActive (true);
 
                 if (this.m_hairShowIndex == this.hairs.Length - 1) {
                     // Remove then add keeps exactly one handler even if this line runs again.
-                    tool.drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnToolHairBack);
-                    tool.drager.OnTweenOverAction += new System.Action<UGUIDrag> (this.OnToolHairBack);
+                    tool.drager.OnTweenOverAction -= this.OnToolHairBack;
+                    tool.drager.OnTweenOverAction += this.OnToolHairBack;
                     // Clearing the voice path stops the drag sound once the hair is finished.
                     tool.startDragVoicePath = null;
 
                     Sequence mySequence = DOTween.Sequence ();
                     mySequence.SetDelay (0.18f);
-                    mySequence.OnComplete (new TweenCallback (delegate() {
+                    mySequence.OnComplete (delegate() {
                         // The delay lets the bar reach full first; the particle plays only if the
                         // bar is still showing.
                         if (this.proBar.gameObject.activeSelf) {
                             GamePageManager.PlayParticle (EGameParticle.TOGETHER, this.proBar.bar.position);
                         }
-                    }));
+                    });
                     mySequence.Play ();
                 }
             }
@@ -190,7 +190,7 @@ public class MakeupViewController : BaseView {
 
         AudioManager.Instance.PlaySoundEffect ("lv1/6");
         // The handler removes itself so the finish runs once per subscription.
-        drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnToolHairBack);
+        drager.OnTweenOverAction -= this.OnToolHairBack;
         this.uiController.SetToolDone ("ToolHair");
     }
 
@@ -228,16 +228,16 @@ public class MakeupViewController : BaseView {
 
         Sequence mySequence = DOTween.Sequence ();
         mySequence.Append (this.dressClone.transform.DOScale (1f, 0.5f));
-        mySequence.OnComplete (new TweenCallback (delegate() {
+        mySequence.OnComplete (delegate() {
             GamePageManager.PlayParticle (EGameParticle.TOGETHER, this.dressDefault.transform.position);
             StartCoroutine (this.OnDressToolFinish ());
-        }));
+        });
         mySequence.Play ();
     }
 
     void OnDressToolBack (UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnDressToolBack);
+        drager.OnTweenOverAction -= this.OnDressToolBack;
     }
 
     IEnumerator OnDressToolFinish ()
@@ -264,16 +264,16 @@ public class MakeupViewController : BaseView {
         mySequence.Append (this.shoeClone.transform.DOScale (1f, 0.5f));
         // Local z of -1 draws the shoe clone in front of the other sprites while it scales in.
         mySequence.Join (this.shoeClone.transform.DOLocalMove (new Vector3 (0f, 0f, -1f), 0.5f));
-        mySequence.OnComplete (new TweenCallback (delegate {
+        mySequence.OnComplete (delegate {
             GamePageManager.PlayParticle (EGameParticle.TOGETHER, this.shoeDefault.transform.position);
             StartCoroutine (this.OnShoeToolFinish ());
-        }));
+        });
         mySequence.Play ();
     }
 
     void OnShoeToolBack (UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnShoeToolBack);
+        drager.OnTweenOverAction -= this.OnShoeToolBack;
     }
 
     IEnumerator OnShoeToolFinish ()
@@ -382,14 +382,14 @@ public class MakeupViewController : BaseView {
         GamePageManager.PlayParticle (EGameParticle.TOGETHER, lip_canvas.transform.position);
         UGUIDrag drager = this.kitToolLipstick.GetComponent<UGUIDrag> ();
         // Remove then add keeps one handler when the check completes more than once.
-        drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnToolLipstickBack);
-        drager.OnTweenOverAction += new System.Action<UGUIDrag> (this.OnToolLipstickBack);
+        drager.OnTweenOverAction -= this.OnToolLipstickBack;
+        drager.OnTweenOverAction += this.OnToolLipstickBack;
     }
 
     //hard code
     void OnToolLipstickBack (UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= new System.Action<UGUIDrag> (this.OnToolLipstickBack);
+        drager.OnTweenOverAction -= this.OnToolLipstickBack;
         // "Lipstick" is marked done only after the tool has moved out.
         this.kitToolLipstick.MoveOut (0f, delegate() {
             this.OnFinishToolLipstickDiy2 ();
