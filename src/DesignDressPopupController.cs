@@ -91,19 +91,19 @@ public class DesignDressPopupController : BasePopUp
     /// </summary>
     public bool OnClickIcon(SidebarData data, GameObject item, int index)
     {
-        bool flag = false;
+        bool handled = false;
         if (data.name == "ToolPainter")
         {
-            flag = true;
+            handled = true;
             paintRender.penColor = Singleton<Helper>.GetInstance().HexToColor(penColors[index - 1]);
         }
         else if(data.name == "ToolColor")
         {
-            flag = true;
+            handled = true;
             imgColor.color = Singleton<Helper>.GetInstance().HexToColor(texColors[index - 1]);
         }
 
-        return flag;
+        return handled;
     }
 
     /// <summary>
@@ -134,8 +134,8 @@ public class DesignDressPopupController : BasePopUp
     /// </summary>
     public void OnClickToolWaster()
     {
-        BenchKit benchTool = uiController.layerBench.GetComponent<BenchKit>();
-        benchTool.ForeachTool((tool) =>
+        BenchKit benchKit = uiController.layerBench.GetComponent<BenchKit>();
+        benchKit.ForeachTool((tool) =>
         {
             SidebarData sidebarData = tool.GetComponent<SidebarData>();
             if (null != sidebarData && null != sidebarData.targetNode)

@@ -50,18 +50,18 @@ public class PuzzleScreenPopupController : BasePopUp
         for (int i = 0; i < pickups.childCount; i++)
         {
             //初始化界面随机散开
-            var obj = pickups.GetChild(i);
+            var child = pickups.GetChild(i);
             // Pieces are matched to slots by name, so every child of pickups needs a same-named
             // child under normals, or target is null here.
-            var target = normals.Find(obj.name);
-            obj.DOLocalMove(target.localPosition, 2f).SetEase(Ease.InOutQuart);
-            obj.DOScale(target.localScale, 2f);
-            obj.DOLocalRotate(target.localEulerAngles, 2f, RotateMode.FastBeyond360);
-            obj.GetComponent<UGUIDrag>().enabled = false;
-            m_Childs.Add(obj);
+            var target = normals.Find(child.name);
+            child.DOLocalMove(target.localPosition, 2f).SetEase(Ease.InOutQuart);
+            child.DOScale(target.localScale, 2f);
+            child.DOLocalRotate(target.localEulerAngles, 2f, RotateMode.FastBeyond360);
+            child.GetComponent<UGUIDrag>().enabled = false;
+            m_Childs.Add(child);
             // Keeps the starting child order so a placed piece can go back to the same draw order
             // after it is reparented.
-            SiblingIndex[obj.name] = obj.GetSiblingIndex();
+            SiblingIndex[child.name] = child.GetSiblingIndex();
         }
 
         AudioManager.Instance.PlaySoundEffect("effect/Ice_Cracking");
@@ -71,8 +71,8 @@ public class PuzzleScreenPopupController : BasePopUp
         // its opening tween is still running.
         for (int i = 0; i < pickups.childCount; i++)
         {
-            var obj = pickups.GetChild(i);
-            obj.GetComponent<UGUIDrag>().enabled = true;
+            var child = pickups.GetChild(i);
+            child.GetComponent<UGUIDrag>().enabled = true;
         }
 
         if (handTip)

@@ -47,8 +47,8 @@ public class RepairManager : GamePageManager
 		}
 		else
         {
-            StoryBoardPopup kit = StoryBoardPopup.ShowStoyBoard("storyboard/5.png", "storyboard/text.png", "storyboard/5", 5);
-            kit.onCloseEvent.AddListener(delegate ()
+            StoryBoardPopup popup = StoryBoardPopup.ShowStoyBoard("storyboard/5.png", "storyboard/text.png", "storyboard/5", 5);
+            popup.onCloseEvent.AddListener(delegate ()
             {
                 // The scene lock only runs after the storyboard popup closes, and the module
                 // starts only after the lock's callback.

@@ -32,19 +32,19 @@ public class WireLinkPopupController : BasePopUp
         // Resets any earlier punch before starting a new one, so repeated drops do not build up
         // scale.
         trans.DOKill();
-        trans.transform.localScale = Vector3.one;
+        trans.localScale = Vector3.one;
         trans.DOPunchScale(Vector3.one * 0.1f, 1f, 5, 0.2f).OnComplete(() =>
         {
-            trans.transform.localScale = Vector3.one;
+            trans.localScale = Vector3.one;
         });
     }
     
     public void OnWireHoverHole(CollisionTriggerTool tool)
     {
         // Each wire needs a sibling named "<wire name>_1", which is shown as the plugged-in wire.
-        var tmp = tool.transform.parent.Find(tool.name + "_1");
-        tmp.gameObject.SetActive(true);
-        Image sprite = tmp.GetComponent<Image>();
+        var pluggedWire = tool.transform.parent.Find(tool.name + "_1");
+        pluggedWire.gameObject.SetActive(true);
+        Image sprite = pluggedWire.GetComponent<Image>();
         sprite.enabled = true;
         AudioManager.Instance.PlaySoundEffect("effect/wire/particles");
         GamePageManager.gamePageInstance.togetherParticle.transform.position =
