@@ -104,7 +104,7 @@ public class PuzzleScreenPopupController : BasePopUp
                 // Puts the piece back at the child index saved in Init. This throws if the name
                 // was never saved there.
                 part.SetSiblingIndex(SiblingIndex[part.name]);
-                GamePageManager.PlayParticle(EGameParticle.TOGETHER,dest.position,null);
+                GamePageManager.PlayParticle(EGameParticle.TOGETHER,dest.position);
                 m_Count++;
                 // The game completes once every slot under normals is filled, so the number of
                 // pieces must equal the number of slots.

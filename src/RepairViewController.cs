@@ -66,9 +66,9 @@ public class RepairViewController : BaseView
         color.a -= 0.02f;
         img.color = color;
         ParticleSystem ps = tool.currentCollider.transform.GetChild(0).GetComponent<ParticleSystem>();
-        ParticleSystem.MainModule col = ps.main;
+        ParticleSystem.MainModule mainModule = ps.main;
         // Smoke particles follow the fading alpha of the spot.
-        col.startColor = img.color;
+        mainModule.startColor = img.color;
 
         if (img.color.a < 0.06f)
         {
@@ -83,7 +83,7 @@ public class RepairViewController : BaseView
             tool.drager.OnTweenOverAction -= OnToolMieHuoQiBack;
             tool.drager.OnTweenOverAction += OnToolMieHuoQiBack;
             tool.startDragVoicePath = null;
-            GamePageManager.PlayParticle(EGameParticle.TOGETHER, img.transform.position, null);
+            GamePageManager.PlayParticle(EGameParticle.TOGETHER, img.transform.position);
         }
     }
 
@@ -172,7 +172,7 @@ public class RepairViewController : BaseView
 
         imgDirt.gameObject.SetActive(false);
 
-        GamePageManager.PlayParticle(EGameParticle.TOGETHER, imgWater.transform.position, null);
+        GamePageManager.PlayParticle(EGameParticle.TOGETHER, imgWater.transform.position);
 
         countQingJieJi++;
         drager.OnTweenOverAction -= OnToolQingJieJiBack;
@@ -217,7 +217,7 @@ public class RepairViewController : BaseView
             tool.drager.OnTweenOverAction -= OnToolYunDouBack;
             tool.drager.OnTweenOverAction += OnToolYunDouBack;
             tool.startDragVoicePath = null;
-            GamePageManager.PlayParticle(EGameParticle.TOGETHER, img.transform.position, null);
+            GamePageManager.PlayParticle(EGameParticle.TOGETHER, img.transform.position);
         }
     }
 
@@ -266,13 +266,13 @@ public class RepairViewController : BaseView
         // The first child of the collider holds the stitch waypoints, visited in order at 0.2 s
         // each; 5 points give 1.0 s.
         Transform positions = col.GetChild(0);
-        float interval = 0;
+        float duration = 0;
 
         string effect = "effect/sewing";
         AudioManager.Instance.PlayMusic(effect);
         for (int i = 0; i < positions.childCount; i++)
         {
-            interval += 0.2f;
+            duration += 0.2f;
             seq.Append(tool.drager.dragTarget.DOMove(positions.GetChild(i).position + offset,
                 0.2f));
         }
@@ -282,7 +282,7 @@ public class RepairViewController : BaseView
             AudioManager.Instance.StopMusicByPath(effect);
             parent.gameObject.SetActive(false);
 
-            GamePageManager.PlayParticle(EGameParticle.TOGETHER, imgCrack.transform.position, null);
+            GamePageManager.PlayParticle(EGameParticle.TOGETHER, imgCrack.transform.position);
 
             countZhenXian++;
             drager.OnTweenOverAction -= OnToolZhenXianBack;
@@ -299,9 +299,9 @@ public class RepairViewController : BaseView
         seq.Play();
         // The crack fades 0.5 s slower than the stitching, so it is still faintly visible when the
         // sequence hides it.
-        imgCrack.DOFade(0f, interval + 0.5f);
+        imgCrack.DOFade(0f, duration + 0.5f);
 
-        yield return new WaitForSeconds(interval);
+        yield return new WaitForSeconds(duration);
     }
 
     private void OnToolZhenXianBack(UGUIDrag drager)
@@ -333,10 +333,10 @@ public class RepairViewController : BaseView
             // only one design is expected here.
             for (int i = 0; i < designDress.childCount; i++)
             {
-                Transform obj = designDress.GetChild(i);
-                if (null != obj)
+                Transform child = designDress.GetChild(i);
+                if (null != child)
                 {
-                    DestroyImmediate(obj.gameObject);
+                    DestroyImmediate(child.gameObject);
                 }
             }
         }
