@@ -138,7 +138,7 @@ public class VirusPopupController : BasePopUp
 		float maxY = top.position.y;
 
 		float x = UnityEngine.Random.Range(minX, maxX);
-		float  y = UnityEngine.Random.Range(minY, maxY);;
+		float  y = UnityEngine.Random.Range(minY, maxY);
 		Vector3 pos = new Vector3(x, y,0);
 		item.position = pos;
 		item.DOScale(Vector3.one, 0.25f);
@@ -150,7 +150,7 @@ public class VirusPopupController : BasePopUp
 		seq.AppendCallback(delegate
 		{
 			x = UnityEngine.Random.Range(minX, maxX);
-			y = UnityEngine.Random.Range(minY, maxY);;
+			y = UnityEngine.Random.Range(minY, maxY);
 			pos = new Vector3(x, y,0);
 
 			float dis = Vector2.Distance(pos, item.position);
@@ -184,8 +184,8 @@ public class VirusPopupController : BasePopUp
 			{
 				// Roughly half of the 5 s ticks play a sound: an even number out of 0..9 gives 5
 				// chances in 10.
-				int n1 = UnityEngine.Random.Range(0, 10);
-				if (n1 %2 == 0)
+				int roll = UnityEngine.Random.Range(0, 10);
+				if (roll %2 == 0)
 				{
 					int n = UnityEngine.Random.Range(0, randomLives.Length); 
 					if (n == randomLives.Length)
@@ -215,17 +215,17 @@ public class VirusPopupController : BasePopUp
 		// Stops the wander and scale tweens so the virus stays still while it bursts.
 		item.DOKill();
 
-		List<GameObject> virus = new List<GameObject>();
-		virus.Add(animGreen);
-		virus.Add(animOrange);
-		virus.Add(animPink);
+		List<GameObject> anims = new List<GameObject>();
+		anims.Add(animGreen);
+		anims.Add(animOrange);
+		anims.Add(animPink);
 
 		GameObject target = null;
-		for (int i = 0; i < virus.Count; i++)
+		for (int i = 0; i < anims.Count; i++)
 		{
-			if (virus[i].name == item.name)
+			if (anims[i].name == item.name)
 			{
-				target = virus[i];
+				target = anims[i];
 				break;
 			}
 		}
@@ -239,7 +239,7 @@ public class VirusPopupController : BasePopUp
 		anim.name = target.name;
 
 		Sequence seq = DOTween.Sequence();
-		float _time = 0.25f;
+		float frameInterval = 0.25f;
 		seq.AppendCallback(delegate
 		{
 			// Hides the virus's first child, its normal look, then shows the three burst frames
@@ -247,11 +247,11 @@ public class VirusPopupController : BasePopUp
 			item.GetChild(0).gameObject.SetActive(false);
 			OnSetAnim(anim, 0);
 		});
-		seq.AppendInterval(_time);
+		seq.AppendInterval(frameInterval);
 		seq.AppendCallback(delegate { OnSetAnim(anim, 1);});
-		seq.AppendInterval(_time);
+		seq.AppendInterval(frameInterval);
 		seq.AppendCallback(delegate { OnSetAnim(anim, 2);});
-		seq.AppendInterval(_time);
+		seq.AppendInterval(frameInterval);
 		seq.OnComplete(delegate
 		{
 			doneCount++;
@@ -272,12 +272,12 @@ public class VirusPopupController : BasePopUp
 		seq.Play();
 	}
 
-	void OnSetAnim(Transform item, int index)
+	void OnSetAnim(Transform anim, int frame)
 	{
-		for (int i = 0; i < item.childCount; i++)
+		for (int i = 0; i < anim.childCount; i++)
 		{
-			bool open = i == index;
-			item.GetChild(i).gameObject.SetActive(open);
+			bool open = i == frame;
+			anim.GetChild(i).gameObject.SetActive(open);
 		}
 	}
 
