@@ -186,8 +186,8 @@ public class ComputerViewController : BaseView
                 // hidden.
                 Transform trans = col.parent.GetChild(1);
                 CircleCollider2D circle = trans.GetChild(0).GetComponent<CircleCollider2D>();
-                Vector3 offset2 = toolLuoSiDao.GetComponent<UGUIDrag>().orginToTriggerOffset;
-                Vector3 tarPos = circle.transform.position + offset2;
+                Vector3 dragOffset = toolLuoSiDao.GetComponent<UGUIDrag>().orginToTriggerOffset;
+                Vector3 tarPos = circle.transform.position + dragOffset;
 
                 col.gameObject.SetActive(false);
                 trans.gameObject.SetActive(true);
@@ -208,8 +208,8 @@ public class ComputerViewController : BaseView
                 trans.gameObject.SetActive(true);
 
                 CircleCollider2D circle = trans.GetComponent<CircleCollider2D>();
-                Vector3 offset2 = toolLuoSiDao.GetComponent<UGUIDrag>().orginToTriggerOffset;
-                Vector3 tarPos = circle.transform.position + offset2;
+                Vector3 dragOffset = toolLuoSiDao.GetComponent<UGUIDrag>().orginToTriggerOffset;
+                Vector3 tarPos = circle.transform.position + dragOffset;
 
                 toolLuoSiDao.transform.DOMoveX(tarPos.x + circle.offset.x, 0.1f).OnComplete(()=> {
                     // Removing the collider stops a finished screw from triggering again.

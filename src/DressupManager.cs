@@ -83,9 +83,8 @@ public class DressupManager : GamePageManager
 
     public void OnStoryEnd()
     {
-        BaseStoryView.EStoryStep nextStep = storyController.nextStep;
         // MAX marks the story as finished and ends the module; any other step returns to the view.
-        switch (nextStep)
+        switch (storyController.nextStep)
         {
             case BaseStoryView.EStoryStep.MAX:
                 {

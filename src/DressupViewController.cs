@@ -138,11 +138,7 @@ public class DressupViewController : BaseView
     {
 
         // Stops once the last hair stage is showing.
-        if (m_hairShowIndex < hairs.Length - 1)
-        {
-
-        }
-        else
+        if (m_hairShowIndex >= hairs.Length - 1)
         {
             return;
         }

@@ -10,7 +10,7 @@ using WFrame;
 /// </summary>
 public class MapViewController : MonoBehaviour {
 
-    MapManager SceneManager;
+    MapManager Manager;
     public Transform container;
     public Transform roadLvs;
     public Sprite mapStatusGray;
@@ -25,7 +25,7 @@ public class MapViewController : MonoBehaviour {
     List<Transform> m_PathNodes = new List<Transform>();
     float lvItemScale = 1f;
     void Awake() {
-        SceneManager = MapManager.Instance;
+        Manager = MapManager.Instance;
         InitRoadLvs();
     }
     /// <summary>
@@ -87,8 +87,8 @@ public class MapViewController : MonoBehaviour {
             Transform item = roadLvs.GetChild(m_CurrentUnlockMap - 1);
             item.GetComponent<SpriteRenderer>().sprite = mapStatusUnlocked;
             item.GetComponent<Collider2D>().enabled = true;
-            SceneManager.togetherParticle.transform.position = item.GetChild(0).position;
-            SceneManager.togetherParticle.Play();
+            Manager.togetherParticle.transform.position = item.GetChild(0).position;
+            Manager.togetherParticle.Play();
             AudioManager.Instance.PlaySoundEffect("UI/shiny");
         }
         AudioManager.Instance.PlaySoundEffect("UI/show");
@@ -102,8 +102,8 @@ public class MapViewController : MonoBehaviour {
         AudioManager.Instance.PlaySoundEffect("UI/hd_fx_sys_itemplus");
         // Parses the node name after its first character, so a node named "L3" gives level 3.
         m_NextLv = int.Parse(evt.pointerOnObject.name.Substring(1));
-        SceneManager.togetherParticle.transform.position = evt.pointerOnObject.transform.GetChild(0).position;
-        SceneManager.togetherParticle.Play();
+        Manager.togetherParticle.transform.position = evt.pointerOnObject.transform.GetChild(0).position;
+        Manager.togetherParticle.Play();
         Sequence seq = DOTween.Sequence();
         Vector3 defaultScale = new Vector3(lvItemScale, lvItemScale, 1);
         // Squash and stretch by 0.13 around the resting scale over 0.125 + 0.125 + about 0.167 s.
@@ -136,16 +136,16 @@ public class MapViewController : MonoBehaviour {
             StartCoroutine(Move());
         }
     }
-    float durationTime;
+    float tapWindowStart;
     int touchCount = 0;
     /// <summary>
     /// Needs more than 10 taps within 5 s after the first tap. The first call only stamps the start
-    /// time because durationTime is still zero.
+    /// time because tapWindowStart is still zero.
     /// </summary>
     public void DebugUnLockMap() {
         if (!GameKit.DEBUG.UNLOCK_MAP_LEVEL) { return; }
-        if (durationTime < 0.1f) {
-            durationTime = Time.realtimeSinceStartup;
+        if (tapWindowStart < 0.1f) {
+            tapWindowStart = Time.realtimeSinceStartup;
             return;
         }
 
@@ -153,16 +153,16 @@ public class MapViewController : MonoBehaviour {
         Debug.Log("count :" + touchCount + "," + Time.realtimeSinceStartup);
         if (
            touchCount > 10 &&
-           Time.realtimeSinceStartup - durationTime < 5.0f
+           Time.realtimeSinceStartup - tapWindowStart < 5.0f
            ) {
 
-            durationTime = Time.realtimeSinceStartup;
+            tapWindowStart = Time.realtimeSinceStartup;
             touchCount = 0;
             UnLockAllLevelItem();
 
         }
-        else if (Time.realtimeSinceStartup - durationTime > 5.0f) {
-            durationTime = Time.realtimeSinceStartup;
+        else if (Time.realtimeSinceStartup - tapWindowStart > 5.0f) {
+            tapWindowStart = Time.realtimeSinceStartup;
             touchCount = 0;
         }
 
