@@ -428,10 +428,10 @@ public class LipstickViewController : BaseView
 
             // Voices are read by child index, so the layer must not have more children than the
             // array. An empty entry means that item plays no voice.
-            string effect = itemVoices[i];
-            if (!string.IsNullOrEmpty(effect))
+            string voice = itemVoices[i];
+            if (!string.IsNullOrEmpty(voice))
             {
-                AudioManager.Instance.PlaySoundEffect("lv2/" + effect);
+                AudioManager.Instance.PlaySoundEffect("lv2/" + voice);
                 // The fourth item in the first brief gets an extra half second so its voice is not
                 // cut by the next one.
                 if (nextState == ELipState.LipMake1 && i == 3)
@@ -801,7 +801,7 @@ public class LipstickViewController : BaseView
             }
             else
             {
-                scheduleProgress = StartCoroutine(OnScheduleProgress1());
+                scheduleProgress = StartCoroutine(OnScheduleProgress());
             }
         }
         else if (doingMakeLip2)
@@ -819,7 +819,7 @@ public class LipstickViewController : BaseView
             }
             else
             {
-                scheduleProgress = StartCoroutine(OnScheduleProgress1());
+                scheduleProgress = StartCoroutine(OnScheduleProgress());
             }
         }
     }
@@ -838,7 +838,7 @@ public class LipstickViewController : BaseView
         OnSwitchState();
     }
 
-    IEnumerator OnScheduleProgress1()
+    IEnumerator OnScheduleProgress()
     {
         yield return new WaitForSeconds(0);
         rtSchedule.position = rtProgress.GetChild(0).position;
@@ -1420,7 +1420,7 @@ public class LipstickViewController : BaseView
 
         yield return lip_out.DOMove(lip_in.position, 0.5f).SetEase(Ease.Linear).WaitForCompletion();
 
-        GamePageManager.PlayParticle(EGameParticle.TOGETHER, lip_in.transform.position);
+        GamePageManager.PlayParticle(EGameParticle.TOGETHER, lip_in.position);
 
         yield return new WaitForSeconds(0.25f);
 

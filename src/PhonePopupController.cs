@@ -90,8 +90,7 @@ public class PhonePopupController : BasePopUp
     /// </summary>
     public bool OnClickIcon(SidebarData data, GameObject item, int index)
     {
-        bool bRes = false;
-        return bRes;
+        return false;
     }
 
     public void ReshowSidebar()
@@ -217,12 +216,10 @@ public class PhonePopupController : BasePopUp
 
         if (!downloading)
         {
-            var t = mTexture;
-            var rt = mRect;
             phoneScreen.SetActive(true);
-            picture.GetComponent<AspectRatioFitter>().aspectRatio = rt.width / rt.height;
+            picture.GetComponent<AspectRatioFitter>().aspectRatio = mRect.width / mRect.height;
             picture.GetComponent<Mask>().enabled = true;
-            picture.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.one * 0.5f);
+            picture.sprite = Sprite.Create(mTexture, new Rect(0, 0, mTexture.width, mTexture.height), Vector2.one * 0.5f);
             // A temporary 2048x2048 white image fades out over the canvas as a camera flash and is
             // destroyed when the fade ends.
             var goMask = new GameObject("__temp");
