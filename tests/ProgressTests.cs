@@ -12,9 +12,11 @@ public class ProgressTests {
         UnlockManager.instance.SaveCurrentlv();
         UnlockManager.instance.SaveLvCompleteCount();
 
-        // A restart: the player starts again and reads its saved settings from the same folder.
+        // A restart: the player starts again and reads its saved settings from the same folder. A look
+        // at an empty folder first (nothing saved there) leaves nothing of the old values in memory.
         Engine.Reset();
         Application.persistentDataPath = saves + "-elsewhere";
+        Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
         Application.persistentDataPath = saves;
         UnlockManager.instance.Init();
 

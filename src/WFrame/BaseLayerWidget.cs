@@ -196,7 +196,7 @@ namespace WFrame {
 
         #region hand tip
 
-        /// <summary> After delay, the hand moves from from to to again and again, resting interval between moves. </summary>
+        /// <summary> After delay, the hand moves from from to to again and again, resting interval (at least 0.5 s) between moves. </summary>
         public void ShowHandTip(Vector3 from, Vector3 to, float delay = 0, float interval = 0) {
             HideHandTip();
             if (null != handTip) {

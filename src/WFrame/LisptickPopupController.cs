@@ -57,8 +57,8 @@ public class LisptickPopupController : BasePopUp {
         copy.Apply();
 
         GameObject layer = new GameObject("LayerLipstick");
-        SpriteRenderer sprite = layer.AddComponent<SpriteRenderer>();
-        sprite.sprite = Sprite.Create(copy, new Rect(0, 0, copy.width, copy.height), new Vector2(0.5f, 0.5f));
+        SpriteRenderer spriteRenderer = layer.AddComponent<SpriteRenderer>();
+        spriteRenderer.sprite = Sprite.Create(copy, new Rect(0, 0, copy.width, copy.height), new Vector2(0.5f, 0.5f));
         return layer;
     }
 }

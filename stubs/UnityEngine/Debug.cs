@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine {
     /// <summary>
-    /// The engine's log: every message goes to Console.Out, warnings and errors marked as such.
+    /// The engine's log: every message goes to Console.Out, errors marked as such.
     /// </summary>
     public static class Debug {
         public static void Log(object message) {

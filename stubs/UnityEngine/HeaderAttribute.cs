@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.HeaderAttribute): an inspector heading above a field; kept, shown nowhere.
+// Stand-in for the Unity engine (UnityEngine.HeaderAttribute): an inspector heading above a field; a marker only.
 using System;
 
 namespace UnityEngine {

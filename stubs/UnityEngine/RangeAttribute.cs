@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.RangeAttribute): the inspector's slider range for a number field; kept, enforced nowhere.
+// Stand-in for the Unity engine (UnityEngine.RangeAttribute): the inspector's slider range for a number field; a marker only.
 using System;
 
 namespace UnityEngine {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.SpaceAttribute): inspector spacing above a field; kept, shown nowhere.
+// Stand-in for the Unity engine (UnityEngine.SpaceAttribute): inspector spacing above a field; a marker only.
 using System;
 
 namespace UnityEngine {
